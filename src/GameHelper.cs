@@ -103,11 +103,11 @@ public static class GameHelper {
 		return vectorBuffer;
 	}
 
-	public static void AddEventTriggerListener(EventTrigger eventTrigger, EventTriggerType eventTriggerType, UnityAction<BaseEventData> eventAction)
+	public static void AddEventTriggerListener(UnityEngine.EventSystems.EventTrigger eventTrigger, UnityEngine.EventSystems.EventTriggerType eventTriggerType, UnityAction<BaseEventData> eventAction)
 	{
-		EventTrigger.TriggerEvent trigger = new EventTrigger.TriggerEvent();
+		UnityEngine.EventSystems.EventTrigger.TriggerEvent trigger = new UnityEngine.EventSystems.EventTrigger.TriggerEvent();
 		trigger.AddListener(eventData => { eventAction.Invoke(eventData); });
-		EventTrigger.Entry entry = new EventTrigger.Entry {callback = trigger, eventID = eventTriggerType};
+		UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry {callback = trigger, eventID = eventTriggerType};
 		eventTrigger.triggers.Add(entry); 
 	}
 

@@ -6,6 +6,11 @@ using UnityEngine;
 /// </summary>
 public static class Global
 {
+    /// <summary>
+    /// Sound mixer channels; the value indexes Global.sound.audioMixer.
+    /// </summary>
+    public enum SoundChannel { Bypass, SFX, BGM }
+
     //-------------------------------------------------------
     // Members
     //-------------------------------------------------------

@@ -111,7 +111,7 @@ public class ScreenFaderBehaviour : MonoBehaviour
         // An empty scene name only fades, and the image stays covering the screen.
         if (!string.IsNullOrEmpty(nextScene))
         {
-            AsyncOperation async = SceneManager.LoadSceneAsync(nextScene);
+            AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(nextScene);
 
             while (!async.isDone)
                 yield return 0;

@@ -82,6 +82,6 @@ public class UIIntro : MonoBehaviour
 		color.a = 1f;
 		fadeout.color = color;
 		yield return null;
-		SceneManager.LoadScene("SceneMainLobby");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("SceneMainLobby");
 	}
 }

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's Rect: written from what src/ calls.
+namespace UnityEngine
+{
+    // x and y are the minimum corner.
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+    }
+}
