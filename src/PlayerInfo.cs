@@ -23,6 +23,7 @@ public class PlayerInfo
 	public List<Pair<int, bool>> documents = new List<Pair<int, bool>>();	// (document id, flag)
 	public Dictionary<ZoneType, bool> visitZones = new Dictionary<ZoneType, bool>();
 	public Dictionary<int, bool> magicPens = new Dictionary<int, bool>();	// (path hash, used)
+	public HashSet<GhostType> encounteredGhosts = new HashSet<GhostType>();	// for the lobby collection; not saved, kept by Reset
 
 	public PlayerInfo()
 	{
@@ -55,5 +56,78 @@ public class PlayerInfo
 		documents.Clear();
 		visitZones.Clear();
 		magicPens.Clear();
+	}
+
+	public bool HasItem(int id)
+	{
+		return GetItemQuantity(id) > 0;
+	}
+
+	public int GetItemQuantity(int id)
+	{
+		Pair<int, int> item = items.Find(it => it.First == id);
+		return item != null ? item.Second : 0;
+	}
+
+	/// <summary>
+	/// Adds to the item's entry, or appends a new entry at the end (the inventory selects the last).
+	/// </summary>
+	public void AddItem(int id, int qty)
+	{
+		Pair<int, int> item = items.Find(it => it.First == id);
+		if (item != null)
+		{
+			item.Second += qty;
+		}
+		else
+		{
+			items.Add(new Pair<int, int>(id, qty));
+		}
+	}
+
+	/// <summary>
+	/// Takes qty away; the entry goes at zero or below. 99999 takes all.
+	/// </summary>
+	public void RemoveItem(int id, int qty)
+	{
+		Pair<int, int> item = items.Find(it => it.First == id);
+		if (item == null)
+		{
+			return;
+		}
+		item.Second = qty == 99999 ? 0 : item.Second - qty;
+		if (item.Second <= 0)
+		{
+			items.Remove(item);
+		}
+	}
+
+	public void AddMail(int id)
+	{
+		if (mails.Exists(it => it.First == id) == false)
+		{
+			mails.Add(new Pair<int, bool>(id, false));
+		}
+	}
+
+	public void AddDocument(int id)
+	{
+		if (HasDocument(id) == false)
+		{
+			documents.Add(new Pair<int, bool>(id, false));
+		}
+	}
+
+	public bool HasDocument(int id)
+	{
+		return documents.Exists(it => it.First == id);
+	}
+
+	public void EncounterGhost(GhostType ghost)
+	{
+		if (ghost != GhostType.None)
+		{
+			encounteredGhosts.Add(ghost);
+		}
 	}
 }

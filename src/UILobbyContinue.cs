@@ -62,7 +62,7 @@ public class UILobbyContinue : UILobbyMonobehaviour
 	private void OnEnable()
 	{
 		int outChapterNumber = 0;
-		if (SaveAndLoadManager.IsAutoSaveContinuous(out outChapterNumber))
+		if (SaveAndLoadManager.IsAutoSaveContinuous(ref outChapterNumber))
 		{
 			variable.V_Text_Text00.text = Global.strings.GetString("CONTINUE");
 			variable.V_Button_BTNClickEvent6.gameObject.SetActive(value: true);
@@ -93,7 +93,7 @@ public class UILobbyContinue : UILobbyMonobehaviour
 		if (button == variable.V_Button_BTNClickEvent0)
 		{
 			int outChapterNumber = 0;
-			if (SaveAndLoadManager.IsAutoSaveContinuous(out outChapterNumber))
+			if (SaveAndLoadManager.IsAutoSaveContinuous(ref outChapterNumber))
 			{
 				SaveSlotInfo saveDataInfo = SaveAndLoadManager.GetSaveDataInfo(int.MaxValue);
 				if (saveDataInfo != null)
@@ -104,13 +104,13 @@ public class UILobbyContinue : UILobbyMonobehaviour
 					// autosave restore.
 					if (saveDataInfo.mapID == MapType.Ending)
 					{
-						SceneManager.LoadSceneAsync(GameHelper.GetMapSceneName(saveDataInfo.mapID));
+						UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(GameHelper.GetMapSceneName(saveDataInfo.mapID));
 					}
 					else
 					{
 						SaveAndLoadManager.ContinuedAutoSave();
 						Global.playerInfo.mapID = saveDataInfo.mapID;
-						SceneManager.LoadSceneAsync("SceneGame");
+						UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("SceneGame");
 					}
 				}
 			}

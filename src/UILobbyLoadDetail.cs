@@ -55,13 +55,13 @@ public class UILobbyLoadDetail : UILobbyMonobehaviour
 				// 씬 전환
 				if (data.mapID == MapType.Ending)
 				{
-					SceneManager.LoadScene(GameHelper.GetMapSceneName(data.mapID));
+					UnityEngine.SceneManagement.SceneManager.LoadScene(GameHelper.GetMapSceneName(data.mapID));
 				}
 				else
 				{
 					SaveAndLoadManager.CopySaveDataToAutoSaveSlot(mIndex);
 					Global.playerInfo.mapID = data.mapID;
-					SceneManager.LoadScene("SceneGame");
+					UnityEngine.SceneManagement.SceneManager.LoadScene("SceneGame");
 				}
 			}
 		}

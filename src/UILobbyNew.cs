@@ -46,9 +46,9 @@ public class UILobbyNew : UILobbyMonobehaviour
 
                 if (info.levelDifficulty == LevelofDifficulty.VeryHard)
                 {
-                    // For very hard, this overwrites the save-time text set just above with a
-                    // step-count line.
-                    variable.V_Text_Text01.text = "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), currentStep);
+                    // For very hard, a step-count line is appended to the save-time text set just
+                    // above.
+                    variable.V_Text_Text01.text = variable.V_Text_Text01.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), currentStep);
                 }
             }
         }
@@ -82,7 +82,7 @@ public class UILobbyNew : UILobbyMonobehaviour
                 SaveSlotInfo info = SaveAndLoadManager.GetSaveDataInfo(Int32.MaxValue);
                 // info is used without a null check here, unlike in OnEnable.
                 Global.playerInfo.mapID = info.mapID;
-                SceneManager.LoadSceneAsync("SceneGame");
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("SceneGame");
             }
             else
             {

@@ -107,7 +107,7 @@ public class UIManager : Singleton<UIManager>
         mFading = false;
     }
 
-    public UIInfo OnUI(string path, bool escapeAble, GameObject parent = null, bool fade = false)
+    public UIInfo OnUI(string path, bool isClear, GameObject parent = null, bool fade = false)
     {
         // Hides the current top screen so only the new one shows.
         if (mUIStack.Count > 0)
@@ -124,7 +124,7 @@ public class UIManager : Singleton<UIManager>
         {            
             // The escapeAble and fade values given here are stored only on the first load of a
             // path.
-            uiInfo = new UIInfo(path, CommonUtil.LoadInstantiateUI(path, parent), escapeAble, fade);
+            uiInfo = new UIInfo(path, CommonUtil.LoadInstantiateUI(path, parent), isClear, fade);
             mUIDic[uiInfo.path] = uiInfo;
         }
 

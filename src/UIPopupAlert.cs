@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using Info = PopupInformationAttribute;
 
 
 /// <summary>
@@ -98,7 +99,7 @@ public class UIPopupAlert : UIPopup
         return this;
     }
 
-	public UIPopupAlert SetTitle(string text)
+	public UIPopupAlert SetTitle(string text = null)
 	{
 		if(m_variable.V_Text_Text_title == null)
 		{

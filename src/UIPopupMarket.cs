@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 
 
 using IgaworksUnityAOS;
+using Info = PopupInformationAttribute;
 
 /// <summary>
 /// Store popup; the positive button logs an "openStore" retention event to Adbrix before running

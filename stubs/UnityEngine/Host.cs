@@ -201,7 +201,11 @@ namespace UnityEngine
         {
             if (c is Text)
             {
-                return "text \"" + ((Text)c).text.Replace("\n", "\\n") + "\"";
+                return "text \"" + (((Text)c).text ?? "").Replace("\n", "\\n") + "\"";
+            }
+            if (c is Toggle)
+            {
+                return "toggle " + (((Toggle)c).isOn ? "on" : "off") + (((Toggle)c).interactable ? "" : " (not interactable)");
             }
             if (c is Slider)
             {

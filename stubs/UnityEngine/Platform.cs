@@ -93,6 +93,14 @@ namespace UnityEngine
             }
         }
 
+        public static string identifier = "com.example.game";
+
+        /// Opens nothing: the address is printed.
+        public static void OpenURL(string url)
+        {
+            Host.Print("[open] " + url);
+        }
+
         public static void Quit()
         {
             if (Host.HasQuit)

@@ -31,9 +31,27 @@ namespace UnityEngine.UI
         }
     }
 
+    public enum CanvasUpdate
+    {
+        Prelayout,
+        Layout,
+        PostLayout,
+        PreRender,
+        LatePreRender
+    }
+
     public class Image : Graphic
     {
         public Sprite sprite;
+
+        public void Rebuild(CanvasUpdate update)
+        {
+        }
+    }
+
+    public class RawImage : Graphic
+    {
+        public Texture texture;
     }
 
     public class Text : Graphic
@@ -41,6 +59,51 @@ namespace UnityEngine.UI
         public string text = "";
         public int fontSize = 14;
         public TextAnchor alignment;
+
+        /// Estimated from the length and the font size: half the size a character.
+        public float preferredWidth
+        {
+            get
+            {
+                float widest = 0f;
+                foreach (string line in (text ?? "").Split('\n'))
+                {
+                    widest = Math.Max(widest, line.Length * fontSize * 0.5f);
+                }
+                return widest;
+            }
+        }
+
+        /// Lines (wrapped at the rect's width) times 1.2 the font size.
+        public float preferredHeight
+        {
+            get
+            {
+                RectTransform rt = rectTransform;
+                float width = rt != null ? rt.sizeDelta.x : 0f;
+                int lines = 0;
+                foreach (string line in (text ?? "").Split('\n'))
+                {
+                    float w = line.Length * fontSize * 0.5f;
+                    lines += width > 0f ? Math.Max(1, (int)Math.Ceiling(w / width)) : 1;
+                }
+                return string.IsNullOrEmpty(text) ? 0f : lines * fontSize * 1.2f;
+            }
+        }
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public bool vertical = true;
+    }
+
+    public class GridLayoutGroup : Behaviour
+    {
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
     }
 
     public class Selectable : Behaviour
@@ -79,6 +142,57 @@ namespace UnityEngine.UI
             {
                 onClick.Invoke();
             }
+        }
+    }
+
+    public class ToggleGroup : Behaviour
+    {
+        public bool allowSwitchOff;
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        public ToggleGroup group;
+        [SerializeField] bool m_IsOn;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        /// Setting it fires onValueChanged on a change; turning one on turns its group's others off.
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                if (value && group != null)
+                {
+                    foreach (Toggle other in Object.FindObjectsOfType<Toggle>())
+                    {
+                        if (other != this && other.group == group)
+                        {
+                            other.isOn = false;
+                        }
+                    }
+                }
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsInteractable() || (m_IsOn && group != null && !group.allowSwitchOff))
+            {
+                return;
+            }
+            isOn = !m_IsOn;
         }
     }
 
@@ -124,5 +238,21 @@ namespace UnityEngine
         LowerLeft,
         LowerCenter,
         LowerRight
+    }
+}
+
+namespace UnityEngine
+{
+    public static class RectTransformUtility
+    {
+        /// The rect in pixels: the canvas's own rect is the screen.
+        public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas)
+        {
+            if (canvas != null && rectTransform == canvas.transform)
+            {
+                return new Rect(0f, 0f, Screen.width, Screen.height);
+            }
+            return rectTransform.rect;
+        }
     }
 }
