@@ -18,7 +18,7 @@ public class CharacterRootNodeBehaviour : MonoBehaviour
         if (charLight != null)
         {
             // Restores the light values captured in Start.
-            charLight.transform.rotation = charLightRotation;
+            charLight.transform.localRotation = charLightRotation;
             charLight.color = charLightColor;
         }
     }

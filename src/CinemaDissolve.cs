@@ -52,6 +52,7 @@ public class CinemaDissolve : MonoBehaviour
         }
 
         invert = false;
+        sliceAmount = 0f;
         dissolve = true;
     }
 
@@ -68,6 +69,7 @@ public class CinemaDissolve : MonoBehaviour
 
 
         invert = true;
+        sliceAmount = 0f;
 
         dissolve = true;
     }

@@ -59,4 +59,53 @@ public static class CommonUtil
     {
         Application.OpenURL("market://details?id=" + Application.identifier);
     }
+
+    /// <summary>
+    /// Searches all descendants of root, depth first, for one named name; null when none is found.
+    /// </summary>
+    public static GameObject FindChildByName(GameObject root, string name)
+    {
+        if (root == null)
+        {
+            return null;
+        }
+
+        foreach (Transform child in root.transform)
+        {
+            if (child.name == name)
+            {
+                return child.gameObject;
+            }
+
+            GameObject found = FindChildByName(child.gameObject, name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Instantiates prefab as a child of parent, sitting exactly on it (local position and
+    /// rotation zero, scale one). A null parent leaves the instance at the scene root. Null when
+    /// there is no prefab.
+    /// </summary>
+    public static GameObject AddChildInstantiate(GameObject parent, GameObject prefab)
+    {
+        if (prefab == null)
+        {
+            return null;
+        }
+
+        GameObject instance = (GameObject)Object.Instantiate(prefab);
+        if (parent != null)
+        {
+            instance.transform.parent = parent.transform;
+        }
+        instance.transform.localPosition = Vector3.zero;
+        instance.transform.localRotation = Quaternion.identity;
+        instance.transform.localScale = Vector3.one;
+        return instance;
+    }
 }

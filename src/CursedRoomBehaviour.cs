@@ -83,8 +83,8 @@ public class CursedRoomBehaviour : MonoBehaviour
             {
                 renderer.lightmapIndex = lightmapIndex;
                 
-                // Keeps the last pulsed colour, or white if the power has never been off.
-                light.color = color;
+                // Back to the colour saved in Start.
+                light.color = lightColor;
             }
             
             yield return null;

@@ -28,13 +28,13 @@ public class CustomScreenWater : MonoBehaviour
         if (shaderRGB == null)
         {
             enabled = false;
+            return;
         }
         else if (!shaderRGB.isSupported)
         {
             enabled = false;
+            return;
         }
-        // Still runs after the component disables itself above, so a null shaderRGB reaches new
-        // Material(null) here.
         Material mat = material;
         mat.SetTexture("_Splat", WaterFlows);
         mat.SetTexture("_Flow", WaterMask);

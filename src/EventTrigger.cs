@@ -778,9 +778,7 @@ public class EventTrigger : MonoBehaviour
                         p = transform.position + transform.TransformDirection(data.node.vector3Param);
                         break;
                     case EventCoordinateType.LocalCoordinate:
-                        // The trigger position is counted twice here. Edits should keep this in
-                        // mind.
-                        p = transform.position + transform.position + transform.TransformDirection(data.node.vector3Param - transform.localPosition);
+                        p = transform.position + transform.TransformDirection(data.node.vector3Param - transform.localPosition);
                         break;
                     case EventCoordinateType.WorldDeltaCoordinate:
                         p = transform.position + data.node.vector3Param;

@@ -100,6 +100,7 @@ public class GOTrack : ScriptableObject
             {
                 _keys[i].destroy();
                 _keys.RemoveAt(i);
+                i -= 1;
             }
         }
     }

@@ -12,7 +12,7 @@ public class GameManager : SceneManager
 	private readonly string[] disable_skip_scenes =
 	{
 		"CN_0970_01", "CN_0971_01", "CN_0971_02", "CN_0972_01",
-		"CN_0950_01", "CN_0951_01", "CN_0951_01", "CN_0952_01",
+		"CN_0950_01", "CN_0951_01", "CN_0951_02", "CN_0952_01",
 		"CN_0930_01", "CN_0931_01", "CN_0932_01",
 		"CN_0920_01", "CN_0921_01", "CN_0922_01",
 		"CN_0290", "CN_0300", "CN_0310",
@@ -789,7 +789,7 @@ public class GameManager : SceneManager
 	public void white_out(float time)
 	{
 		cinemaCamera1.GetComponent<CC_LookupFilter>().enabled = true;
-		StartCoroutine(white_out_animation(2f));
+		StartCoroutine(white_out_animation(time));
 	}
 
 	private IEnumerator white_out_animation(float duration)

@@ -93,7 +93,7 @@ public class GhostWomanHeadBehaviour : MonoBehaviour {
     void SleepBehaviour() {
         // Cooldown only counts down on Hard or above; on easier settings the head appears only
         // after WakeUp sets the cooldown.
-        if ((int)Global.playerInfo.difficulty >= (int)Difficulty.Hard) {
+        if ((int)Global.playerInfo.difficulty >= (int)LevelofDifficulty.Hard) {
             this.cooltime = Mathf.Max(this.cooltime - Time.deltaTime, 0.0f);
         }
         if (this.cooltime > 0.0f) {
@@ -142,7 +142,7 @@ public class GhostWomanHeadBehaviour : MonoBehaviour {
             if (!string.IsNullOrEmpty(attackHitSoundName)) {
                 Global.sound.Play(attackHitSoundName, string.Empty);
             }
-            if (GameManager.instance.player.standingState == Player.StandingState.STAND) {
+            if (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing) {
                 if (!string.IsNullOrEmpty(reaction1SoundName)) {
                     Global.sound.Play(reaction1SoundName, string.Empty);
                 }

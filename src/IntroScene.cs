@@ -34,7 +34,7 @@ public class IntroScene : MonoBehaviour {
 		yield return null;
 				
 		// load game scene
-		AsyncOperation asyncOperation = SceneManager.LoadSceneAsync("SceneGameBase", LoadSceneMode.Additive);
+		AsyncOperation asyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("SceneGameBase", LoadSceneMode.Additive);
 		while (!asyncOperation.isDone) yield return null;
 		// Set only after the game scene finishes loading. Intro selects the "CinemaSchoolNight"
 		// cinema below.
@@ -44,7 +44,7 @@ public class IntroScene : MonoBehaviour {
 		// load cinema scene
 		string cinema_scene_name = GameHelper.GetCinemaSceneName(Global.playerInfo.mapID);
 		if (!string.IsNullOrEmpty (cinema_scene_name)) {
-			AsyncOperation asyncCinemaOperation = SceneManager.LoadSceneAsync(cinema_scene_name, LoadSceneMode.Additive);
+			AsyncOperation asyncCinemaOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(cinema_scene_name, LoadSceneMode.Additive);
 			while (!asyncCinemaOperation.isDone) yield return null;
 		}
 	

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using EventManagement;
 
 public class NonPlayerBehaviour : AICharacterBehaviour
 {
@@ -134,9 +133,9 @@ public class NonPlayerBehaviour : AICharacterBehaviour
 		reservedAnimationHash = System.BitConverter.ToInt32(args.data, index);
 		index += sizeof(int);
 
-		// Only a state past Idle resumes movement; the saved yaw is used only when rotateAfter is
+		// Only a state past Stop resumes movement; the saved yaw is used only when rotateAfter is
 		// set.
-		if (state > AICharacterBehaviour.MoveState.Idle)
+		if (state > AICharacterBehaviour.MoveState.Stop)
 		{
 			if (rotateAfter)
 			{
@@ -160,8 +159,8 @@ public class NonPlayerBehaviour : AICharacterBehaviour
 			footstepName.Length = 0;
 			footstepName.Append("SFX_Footstep_");
 
-			// With no zone or a Marble zone, the map decides the surface.
-			if (zoneTrigger != null && zoneTrigger.zoneMaterial != ZoneTriggerBehaviour.ZoneMaterial.Marble)
+			// With no zone or a zone without a material, the map decides the surface.
+			if (zoneTrigger != null && zoneTrigger.zoneMaterial != ZoneTriggerBehaviour.ZoneMaterial.None)
 			{
 				switch (zoneTrigger.zoneMaterial)
 				{

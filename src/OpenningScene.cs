@@ -50,7 +50,7 @@ public class OpenningScene : MonoBehaviour {
 		string cinema_scene_name = GameHelper.GetCinemaSceneName( Global.playerInfo.mapID );
 		if ( string.IsNullOrEmpty( cinema_scene_name ) == false ) {
 			// Append the cinema scene.
-			AsyncOperation asyncOperation = SceneManager.LoadSceneAsync( cinema_scene_name, LoadSceneMode.Additive );
+			AsyncOperation asyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( cinema_scene_name, LoadSceneMode.Additive );
 			while ( asyncOperation.isDone == false ) {
 				yield return null;
 			}
@@ -59,7 +59,7 @@ public class OpenningScene : MonoBehaviour {
 		{
 			// Loaded after the cinema scene so the cinema scene is already present when the game
 			// scene starts.
-			AsyncOperation asyncOperation = SceneManager.LoadSceneAsync( "SceneGameBase", LoadSceneMode.Additive );
+			AsyncOperation asyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( "SceneGameBase", LoadSceneMode.Additive );
 			while ( asyncOperation.isDone == false ) {
 				yield return null;
 			}

@@ -65,7 +65,7 @@ public class OptionInterfaceBehaviour : MonoBehaviour
         anisotropicFiltering.isOn
         = (Global.config.anisotropicFiltering > 0) ? true : false;
 
-        animationBlend.isOn = (Global.config.blendWeights > 1) ? true : false;
+        animationBlend.isOn = (Global.config.blendWeights > 2) ? true : false;
 
         screenEffect.isOn = Global.config.screenEffect;
 

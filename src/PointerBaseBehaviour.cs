@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 /// Base for virtual-pad pointers: tracks one pointer ID at a time and reports a short tap without
 /// drag to the pad.
 /// </summary>
-public class PointerBaseBehaviour : EventTrigger
+public class PointerBaseBehaviour : UnityEngine.EventSystems.EventTrigger
 {
     // 포인터 ID가 없을 때 사용
     public const int NonePointerID = 65535;

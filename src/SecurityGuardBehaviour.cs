@@ -320,7 +320,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 		this.isChasing = false;
 		this.wayPoint = this.GetNearestWaypoint (this.transform.position, float.PositiveInfinity, false,false);
 		StartCoroutine ("CoroutinePatrolSight");
-		if (this.zoneTrigger == null || this.zoneTrigger.zone == ZoneTriggerBehaviour.Zone.NONE || this.zoneTrigger.isOpenSpace)
+		if (this.zoneTrigger == null || this.zoneTrigger.zone == ZoneType.None || this.zoneTrigger.isOpenSpace)
 		{
 			StartCoroutine ("CoroutinePatrolNormal");
 		}
@@ -375,14 +375,14 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 			
 			visible = false;
 
-			lookPos = this.headTransform != null ? this.headTransform.position : transform.forward + Vector3.up;
+			lookPos = this.headTransform != null ? this.headTransform.position : transform.position + Vector3.up;
 			lookDir = this.headTransform != null ? this.headTransform.up : this.transform.forward;
 			lookDir.y = 0f;
 			
 			// The aim point is 1 unit above the player's feet when standing and 0.4 when not, so a
 			// crouched player offers a lower target that cover can hide.
 			targetDir = GameManager.instance.player.transform.position 
-				+ (GameManager.instance.player.standingState == CharacterBehaviour.State.Standing ? Vector3.up : Vector3.up * 0.4f) 
+				+ (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing ? Vector3.up : Vector3.up * 0.4f) 
 					- this.headTransform.position;
 			distance = targetDir.sqrMagnitude;
 			
@@ -394,7 +394,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 				if (isClose)
 				{
 					// 앉아 있는 상태일 때는 가까이 있으면 뒤에 보이도록...
-					if (((GameManager.instance.player.standingState == CharacterBehaviour.State.Standing && GameManager.instance.player.isMoving) ||
+					if (((GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing && GameManager.instance.player.isMoving) ||
 						 Vector3.Angle (lookDir, targetDir) < nearSightAngle * 0.5f))
 					{
 						if (Physics.SphereCast (lookPos, 0.1f, targetDir, out hitInfo, Constants.securityGuardFarDistance[(int)Global.playerInfo.difficulty-1], layerMask) &&
@@ -649,12 +649,12 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 		{
 			visible = false;
 			
-			lookPos = this.headTransform != null ? this.headTransform.position : transform.forward + Vector3.up;
+			lookPos = this.headTransform != null ? this.headTransform.position : transform.position + Vector3.up;
 			lookDir = this.headTransform != null ? this.headTransform.up : this.transform.forward;
 			lookDir.y = 0f;
 			
 			targetDir = GameManager.instance.player.transform.position 
-				+ (GameManager.instance.player.standingState == CharacterBehaviour.State.Standing ? Vector3.up : Vector3.up * 0.4f) 
+				+ (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing ? Vector3.up : Vector3.up * 0.4f) 
 					- this.headTransform.position;
 			distance = targetDir.sqrMagnitude;
 			
@@ -668,7 +668,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 					if (isClose)
 					{
 						// 앉아 있는 상태일 때는 가까이 있으면 뒤에 보이도록...
-						if (((GameManager.instance.player.standingState == CharacterBehaviour.State.Standing && GameManager.instance.player.isMoving) ||
+						if (((GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing && GameManager.instance.player.isMoving) ||
 							 Vector3.Angle (lookDir, targetDir) < nearSightAngle * 0.5f))
 						{
 							if (Physics.SphereCast (lookPos, 0.1f, targetDir, out hitInfo, Constants.securityGuardFarDistance[(int)Global.playerInfo.difficulty-1], layerMask) &&
@@ -843,10 +843,10 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 		{
 			visible = false;
 
-			lookPos = this.headTransform != null ? this.headTransform.position : transform.forward + Vector3.up;
+			lookPos = this.headTransform != null ? this.headTransform.position : transform.position + Vector3.up;
 			
 			targetDir = GameManager.instance.player.transform.position 
-				+ (GameManager.instance.player.standingState == CharacterBehaviour.State.Standing ? Vector3.up : Vector3.up * 0.4f) 
+				+ (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing ? Vector3.up : Vector3.up * 0.4f) 
 					- this.headTransform.position;
 			distance = targetDir.sqrMagnitude;
 

@@ -7,6 +7,7 @@ public class ShakeQTEBehaviour : MonoBehaviour
 	public bool shake;
 
 	private int _shake_amout = 15;
+	private int _shake_count;
 	private float _shake_offset;
 
 	private bool _is_success;
@@ -25,6 +26,7 @@ public class ShakeQTEBehaviour : MonoBehaviour
 	{
 		shake = true;
         _is_success = false;
+        _shake_count = 0;
 		StartCoroutine("check_shake_count");
 	}
 
@@ -55,8 +57,8 @@ public class ShakeQTEBehaviour : MonoBehaviour
             // Input.acceleration is in g, so this needs a magnitude above about 3.16 g.
             if (Input.acceleration.sqrMagnitude > 10f)
             {
-                _shake_amout += 1;
-                if (_shake_amout > 10)
+                _shake_count += 1;
+                if (_shake_count > 10)
                 {
                     _is_success = true;
                     Singleton<QuickTimeEventManager>.Instance.complete_shake_event();

@@ -8,7 +8,7 @@ public class SpotLightBehaviour : MonoBehaviour {
 	void Update () {
 
 		if ( Physics.Raycast( transform.position, transform.TransformDirection(Vector3.forward), out _hit_info,
-		                     LayerMask.NameToLayer("Character") ) ) 
+		                     Mathf.Infinity, 1 << LayerMask.NameToLayer("Character") ) ) 
 		{
 
 			_distnace = Vector3.Distance( transform.position, _hit_info.point );

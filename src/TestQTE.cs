@@ -15,7 +15,7 @@ public class TestQTE : Singleton<TestQTE>
 		
 		// Update is called once per frame
 		void Update () {
-				if(target && Camera.current != null){
+				if(target && GameManager.instance.cinemaCamera != null){
 						Vector3 v = GameManager.instance.cinemaCamera.WorldToScreenPoint(target.transform.position);
 						transform.position = v;
 				}

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// raw drag delta passed to dragCallback; a tap without drag fires "Trigger" on an
 /// EventTrigger-tagged collider.
 /// </summary>
-public class TouchPanelBehaviour : EventTrigger
+public class TouchPanelBehaviour : UnityEngine.EventSystems.EventTrigger
 {
     public delegate void DragCallback(Vector2 delta);
 

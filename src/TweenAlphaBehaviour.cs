@@ -34,19 +34,22 @@ public class TweenAlphaBehaviour : MonoBehaviour {
 		{
 			_fade_out = fadeout;
 
-			flip_curve();
+			_curve = flip_curve();
 		}
+
+		// A running tween starts over.
+		StopCoroutine("tween_play");
+		_timer = 0f;
+		StartCoroutine("tween_play");
 	}
 
 	IEnumerator tween_play()
 	{
 
-		_timer += Time.deltaTime;
-
-		// _timer must advance inside this loop for it to end, since it is only increased once
-		// before the loop.
 		while( _timer < _duration )
 		{
+			_timer += Time.deltaTime;
+
 			_threshold = _curve.Evaluate(_timer/_duration);
 
 			Color color = _image.color;

@@ -36,6 +36,9 @@ namespace Tests
             }
             typeof(Global).GetField("isInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             typeof(DefaultStringManager).GetField("mInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // Statics that a run's OnDisable or listeners would leave behind.
+            PopupManager.isEscapeLock = false;
+            ((System.Collections.IDictionary)typeof(EventDispatcher).GetField("mListeners", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             SceneTable.Register();
         }
 

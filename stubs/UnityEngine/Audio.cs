@@ -113,3 +113,14 @@ namespace UnityEngine.Audio
         public AudioMixer audioMixer;
     }
 }
+
+namespace UnityEngine
+{
+    public static class AudioSettings
+    {
+        public static int outputSampleRate
+        {
+            get { return 48000; }
+        }
+    }
+}

@@ -32,12 +32,15 @@ namespace UnityEngine
         public static void Reset()
         {
             World.Reset();
+            Physics.Reset();
             SceneManager.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();
             Time.Reset();
             Input.Reset();
             Screen.Reset();
+            GUI.clicked.Clear();
+            GUI.labels.Clear();
             Errors.Clear();
             HasQuit = false;
         }
@@ -108,6 +111,10 @@ namespace UnityEngine
         public static void Click(GameObject go)
         {
             PointerEventData data = Pointer(go);
+            if (EventSystem.current != null && EventSystem.current.enabled)
+            {
+                EventSystem.current.currentSelectedGameObject = go;
+            }
             EventSystems.Pointer.Execute<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
             EventSystems.Pointer.Execute<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
             EventSystems.Pointer.Execute<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
@@ -143,6 +150,24 @@ namespace UnityEngine
                 return;
             }
             slider.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// Clicks the immediate-mode GUI button with that text: GUI.Button answers true once.
+        public static void ClickGUI(string text)
+        {
+            GUI.clicked.Add(text);
+        }
+
+        /// The last text of each immediate-mode GUI label.
+        public static IEnumerable<string> GUILabels()
+        {
+            return GUI.labels.Values;
+        }
+
+        /// Attaches a state machine behaviour to an animator's state, as its controller asset would.
+        public static void AddStateBehaviour(Animator animator, string stateName, StateMachineBehaviour behaviour)
+        {
+            animator.AddStateBehaviour(stateName, behaviour);
         }
 
         /// Presses the key for one frame and releases it in the next.

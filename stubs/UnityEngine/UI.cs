@@ -42,7 +42,21 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
         public Sprite sprite;
+        public Type type;
+        public float fillAmount = 1f;
+
+        public void SetNativeSize()
+        {
+        }
 
         public void Rebuild(CanvasUpdate update)
         {
@@ -52,6 +66,7 @@ namespace UnityEngine.UI
     public class RawImage : Graphic
     {
         public Texture texture;
+        public Material material;
     }
 
     public class Text : Graphic
@@ -94,6 +109,8 @@ namespace UnityEngine.UI
 
     public class ScrollRect : Behaviour
     {
+        public RectTransform content;
+        public bool horizontal = true;
         public bool vertical = true;
     }
 
@@ -253,6 +270,21 @@ namespace UnityEngine
                 return new Rect(0f, 0f, Screen.width, Screen.height);
             }
             return rectTransform.rect;
+        }
+
+        /// A screen-space UI: the screen point lies on the rect's plane at the rect's depth.
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
+            return true;
+        }
+
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 world;
+            ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out world);
+            localPoint = rect.InverseTransformPoint(world);
+            return true;
         }
     }
 }

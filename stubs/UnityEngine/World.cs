@@ -300,9 +300,22 @@ namespace UnityEngine
             }
             if (go != null)
             {
-                foreach (Transform t in go.transform.SelfAndDescendants().ToArray())
+                // As in Unity, the whole hierarchy is disabled before anything in it is destroyed.
+                Transform[] all = go.transform.SelfAndDescendants().ToArray();
+                foreach (Transform t in all)
                 {
                     Coroutines.StopAll(t.gameObject);
+                    foreach (Component c in t.gameObject.components.ToArray())
+                    {
+                        if (c.enableCalled && !c.destroyed)
+                        {
+                            c.enableCalled = false;
+                            Messages.Message(c, "OnDisable");
+                        }
+                    }
+                }
+                foreach (Transform t in all)
+                {
                     foreach (Component c in t.gameObject.components.ToArray())
                     {
                         DestroyComponent(c);
@@ -401,6 +414,7 @@ namespace UnityEngine
                 }
             }
             Each("FixedUpdate");
+            Physics.Step();
             Each("Update");
             foreach (InvokeEntry i in invokes.ToArray())
             {

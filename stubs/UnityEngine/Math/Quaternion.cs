@@ -170,6 +170,55 @@ namespace UnityEngine
             return (float)(2.0 * Math.Atan2(v, Math.Abs(rw)) * RadToDeg);
         }
 
+        public static Quaternion Inverse(Quaternion q)
+        {
+            return new Quaternion(-q.x, -q.y, -q.z, q.w);
+        }
+
+        // A turn of angle degrees about axis.
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized;
+            double half = angle * 0.5 / RadToDeg;
+            double s = Math.Sin(half);
+            return Normalized(n.x * s, n.y * s, n.z * s, Math.Cos(half));
+        }
+
+        // The smallest turn that takes direction from to direction to.
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            Vector3 a = from.normalized, b = to.normalized;
+            float dot = Vector3.Dot(a, b);
+            if (dot < -0.999999f)
+            {
+                Vector3 axis = Vector3.Cross(new Vector3(1f, 0f, 0f), a);
+                if (axis.sqrMagnitude < 1e-6f)
+                {
+                    axis = Vector3.Cross(Vector3.up, a);
+                }
+                return AngleAxis(180f, axis);
+            }
+            Vector3 c = Vector3.Cross(a, b);
+            return Normalized(c.x, c.y, c.z, 1.0 + dot);
+        }
+
+        // Constant-speed blend along the shorter arc; t is clamped to 0..1.
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Math.Clamp(t, 0f, 1f);
+            double dot = (double)a.x * b.x + (double)a.y * b.y + (double)a.z * b.z + (double)a.w * b.w;
+            double sign = dot < 0.0 ? -1.0 : 1.0;
+            dot = Math.Abs(dot);
+            if (dot > 0.9995)
+            {
+                return Lerp(a, b, t);
+            }
+            double theta = Math.Acos(dot);
+            double wa = Math.Sin((1.0 - t) * theta) / Math.Sin(theta);
+            double wb = Math.Sin(t * theta) / Math.Sin(theta) * sign;
+            return Normalized(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+        }
+
         // Turning by lhs * rhs turns by rhs first, then by lhs.
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {

@@ -65,6 +65,37 @@ namespace UnityEngine
         }
 
         // t is clamped to 0..1.
+        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
+        {
+            float sq = Dot(onNormal, onNormal);
+            return sq < 1e-12f ? zero : onNormal * (Dot(vector, onNormal) / sq);
+        }
+
+        // Normalises normal, then makes tangent normal and perpendicular to it.
+        public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
+        {
+            normal = normal.normalized;
+            tangent = (tangent - Project(tangent, normal)).normalized;
+        }
+
+        // Turns a toward b along the arc between them, easing the length too; t is clamped.
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        {
+            t = Mathf.Clamp(t, 0f, 1f);
+            float la = a.magnitude, lb = b.magnitude;
+            if (la < 1e-6f || lb < 1e-6f)
+            {
+                return Lerp(a, b, t);
+            }
+            float angle = Angle(a, b);
+            Vector3 axis = Cross(a, b);
+            if (axis.sqrMagnitude < 1e-10f)
+            {
+                return Lerp(a, b, t);
+            }
+            return Quaternion.AngleAxis(angle * t, axis) * (a / la) * (la + (lb - la) * t);
+        }
+
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Math.Clamp(t, 0f, 1f);
@@ -125,6 +156,8 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         // Equal when closer than 1e-5; Equals below is exact.
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
