@@ -8,7 +8,7 @@ namespace Player
     /// The scenes the game loads by name. Each builds only the root objects that its scripts look up
     /// by name or field; level content is scene data and is not written here.
     /// </summary>
-    public static class SceneTable
+    public static partial class SceneTable
     {
         /// The first scene: the one holding UIIntro.
         public const string Title = "SceneIntro";
@@ -20,10 +20,7 @@ namespace Player
             Host.RegisterScene(Constants.sceneLogin, BuildLogin);
             Host.RegisterScene(Constants.sceneLobby, BuildLobby);
             Host.RegisterScene(Constants.sceneStage, BuildStage);
-            // Filled by the game scene's issue.
-            Host.RegisterScene(Constants.sceneGame, () => { });
-            Host.RegisterScene(Constants.sceneSchoolNight, () => { });
-            Host.RegisterScene(Constants.sceneEnding, () => { });
+            RegisterGameScenes();
         }
 
         static GameObject Obj(string name, GameObject parent = null, bool active = true)

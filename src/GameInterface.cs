@@ -39,6 +39,14 @@ public class GameInterface : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The HUD's run toggle: the player runs while it is on.
+	/// </summary>
+	public void OnRunToggle(bool run)
+	{
+		isRun = run;
+	}
+
+	/// <summary>
 	/// The player's items, mails or documents changed. The inventory's lists are refilled; with
 	/// notify set (the inventory was not opened on the new entry) the inventory notice shows
 	/// until the inventory is opened.

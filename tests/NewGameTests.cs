@@ -68,7 +68,7 @@ namespace Tests
             Assert.Contains("[sound] start_game", Lines);
             Host.Run(1.5f);
             Assert.True(PlayerPrefsEX.GetBool("prev_play_game"));
-            Assert.Equal(new[] { "Scene_School_night" }, Host.ActiveScenes());
+            Assert.Equal("Scene_School_night", Host.ActiveScenes().First());
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation, bool wake = true)
         {
             if (Object.IsNull(original))
             {
@@ -52,7 +52,10 @@ namespace UnityEngine
             {
                 World.suspendedDepth--;
             }
-            World.WakeTree(clone);
+            if (wake || !World.Suspended)
+            {
+                World.WakeTree(clone);
+            }
             return original is GameObject ? clone : (Object)map[original];
         }
 

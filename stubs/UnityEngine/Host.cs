@@ -39,6 +39,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Screen.Reset();
+            Application.targetFrameRate = -1;
             GUI.clicked.Clear();
             GUI.labels.Clear();
             Errors.Clear();
@@ -69,6 +70,15 @@ namespace UnityEngine
             {
                 World.Resume();
             }
+        }
+
+        /// Places a copy of a view into the scene being built, as a prefab instance saved in a scene:
+        /// it wakes with the scene's other objects, not at once as Object.Instantiate's copy does.
+        public static GameObject Place(GameObject original, Transform parent)
+        {
+            GameObject placed = (GameObject)Cloner.Instantiate(original, parent, false, null, null, false);
+            placed.name = original.name;
+            return placed;
         }
 
         public static void Frame()

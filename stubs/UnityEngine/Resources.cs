@@ -99,8 +99,8 @@ namespace UnityEngine
             {
                 return null;
             }
-            // Art and audio: a blank placeholder named after the path.
-            Object placeholder = (Object)Activator.CreateInstance(type, true);
+            // Art and audio: a blank placeholder named after the path (a texture is a Texture2D).
+            Object placeholder = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
             placeholder.name = Path.GetFileName(path);
             return placeholder;
         }
