@@ -113,6 +113,7 @@ namespace Player
             manager.soYoung = Character<NonPlayerBehaviour>("SoYoung", Constants.layerSoYoung, Constants.tagNonPlayer, "Girl", new Vector3(16f, 0f, 0f));
             manager.bonGu = Character<SecurityGuardBehaviour>("BonGu", Constants.layerBonGu, Constants.tagEnemy, "Guard", new Vector3(-20f, 0f, 0f));
             manager.dalSu = Character<SecurityGuardBehaviour>("DalSu", Constants.layerDalSu, Constants.tagEnemy, "Guard", new Vector3(-22f, 0f, 0f));
+            manager.bonGu.attackStateName = manager.dalSu.attackStateName = "Attack";   // the guards' swing state (inspector value)
             GameObject head = Obj("WomanHead");
             head.layer = LayerMask.NameToLayer(Constants.layerGhost);
             head.AddComponent<MeshRenderer>();
@@ -123,6 +124,7 @@ namespace Player
             main.gameObject.AddComponent<FlareLayer>();
             main.gameObject.AddComponent<CameraFilterPack_Oculus_NightVision3>().enabled = false;
             manager.mainCamera = main.gameObject.AddComponent<MainCameraBehaviour>();
+            manager.mainCamera.thirdPersonCameraPos = new Vector3(0.3f, 1.5f, 2.0f);   // the offset its code comments name
             Camera point = CameraObj("PointCamera", false);
             point.gameObject.AddComponent<CC_RadialBlur>();
             Obj("Light", point.gameObject).AddComponent<Light>().enabled = false;

@@ -66,7 +66,7 @@ namespace Player
                     Host.Frame();
                     break;
                 case "drag":
-                    Host.Drag(Target(w[1]), Number(w[2]), Number(w[3]));
+                    Host.Drag(Target(w[1]), Number(w[2]), Number(w[3]), w.Length > 5 ? new Vector2(Number(w[4]), Number(w[5])) : (Vector2?)null);
                     Host.Frame();
                     break;
                 case "set":
@@ -83,7 +83,7 @@ namespace Player
                     Console.WriteLine(Host.Show());
                     break;
                 default:
-                    Console.WriteLine("[player] commands: wait SECONDS, click PATH, drag PATH DX DY, set PATH VALUE, key KEYCODE, axis NAME VALUE, show");
+                    Console.WriteLine("[player] commands: wait SECONDS, click PATH, drag PATH DX DY [X Y], set PATH VALUE, key KEYCODE, axis NAME VALUE, show");
                     break;
             }
         }

@@ -244,6 +244,9 @@ public class AICharacterBehaviour : CharacterBehaviour
 
                                 time += Time.deltaTime;
                             }
+
+                            // The loop stops a frame short of the yaw, so the turn ends on it here.
+                            transform.rotation = end;
                         }
                     }
                 }

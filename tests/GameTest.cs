@@ -40,6 +40,10 @@ namespace Tests
             typeof(DefaultStringManager).GetField("mInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             // Statics that a run's OnDisable or listeners would leave behind.
             PopupManager.isEscapeLock = false;
+            GameManager.instance = null;
+            GameManager.isLoadingComplete = false;
+            GameManager.currentCamera = null;
+            RainEffectBehaviour.effects.Clear();
             ((System.Collections.IDictionary)typeof(EventDispatcher).GetField("mListeners", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             SceneTable.Register();
         }

@@ -131,10 +131,12 @@ namespace UnityEngine
             EventSystems.Pointer.Execute<IPointerExitHandler>(go, data, (h, d) => h.OnPointerExit(d));
         }
 
-        /// A finger's drag on the object by (dx, dy) pixels, in a few steps.
-        public static void Drag(GameObject go, float dx, float dy)
+        /// A finger's drag on the object by (dx, dy) pixels, in a few steps, from the screen centre or
+        /// from the screen point given.
+        public static void Drag(GameObject go, float dx, float dy, Vector2? from = null)
         {
             PointerEventData data = Pointer(go);
+            data.position = from ?? data.position;
             data.pointerDrag = go;
             EventSystems.Pointer.Execute<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
             EventSystems.Pointer.Execute<IBeginDragHandler>(go, data, (h, d) => h.OnBeginDrag(d));
@@ -148,6 +150,25 @@ namespace UnityEngine
             }
             EventSystems.Pointer.Execute<IEndDragHandler>(go, data, (h, d) => h.OnEndDrag(d));
             EventSystems.Pointer.Execute<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
+        }
+
+        /// A finger's drag of the object released over target: the target gets the pointer's enter
+        /// and the drop (before the dragged object's end of drag, as in Unity), then its exit.
+        public static void Drop(GameObject go, GameObject target)
+        {
+            PointerEventData data = Pointer(go);
+            data.pointerDrag = go;
+            EventSystems.Pointer.Execute<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
+            EventSystems.Pointer.Execute<IBeginDragHandler>(go, data, (h, d) => h.OnBeginDrag(d));
+            World.Frame();
+            data.pointerEnter = target;
+            EventSystems.Pointer.Execute<IDragHandler>(go, data, (h, d) => h.OnDrag(d));
+            EventSystems.Pointer.Execute<IPointerEnterHandler>(target, data, (h, d) => h.OnPointerEnter(d));
+            World.Frame();
+            EventSystems.Pointer.Execute<IDropHandler>(target, data, (h, d) => h.OnDrop(d));
+            EventSystems.Pointer.Execute<IEndDragHandler>(go, data, (h, d) => h.OnEndDrag(d));
+            EventSystems.Pointer.Execute<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
+            EventSystems.Pointer.Execute<IPointerExitHandler>(target, data, (h, d) => h.OnPointerExit(d));
         }
 
         /// Sets a control as a finger would: a Slider takes the value.

@@ -6,6 +6,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
+    // As in Unity, a canvas and a graphic bring their RectTransform.
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
     }
@@ -20,6 +22,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
