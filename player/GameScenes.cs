@@ -80,6 +80,16 @@ namespace Player
             return camera;
         }
 
+        /// A cutscene camera with the effects the white-out and the CCTV mode switch.
+        static Camera CinemaCameraObj(string name)
+        {
+            Camera camera = CameraObj(name, false);
+            camera.gameObject.AddComponent<CC_LookupFilter>().enabled = false;
+            camera.gameObject.AddComponent<CameraFilterPack_Oculus_NightVision3>().enabled = false;
+            camera.gameObject.AddComponent<FlareLayer>();
+            return camera;
+        }
+
         /// "SceneGameBase": GameManager and every object its fields name.
         static void BuildGameBase()
         {
@@ -131,8 +141,8 @@ namespace Player
             manager.pointCamera = point.gameObject.AddComponent<PointCameraBehaviour>();
             manager.pointCamera.touchPanel = ui.transform.Find("Controls/TouchPanel").GetComponent<TouchPanelBehaviour>();
             manager.cinemaCamera = CameraObj("CinemaCamera", false);
-            manager.cinemaCamera1 = CameraObj("CinemaCamera1", false);
-            manager.cinemaCamera2 = CameraObj("CinemaCamera2", false);
+            manager.cinemaCamera1 = CinemaCameraObj("CinemaCamera1");
+            manager.cinemaCamera2 = CinemaCameraObj("CinemaCamera2");
             manager.cinemaAssets = Obj("CinemaAssets");
             GameObject itemRenderer = View("Prefabs/Game/ItemRenderer");
             if (itemRenderer != null)

@@ -54,9 +54,7 @@ namespace Tests
         {
             Game(() =>
             {
-                captions = Obj("Captions").AddComponent<DialogCaptionManager>();
-                (captions._caption_panel = Obj("CaptionPanel")).SetActive(false);
-                captions._caption_text = Obj("CaptionText").AddComponent<Text>();
+                captions = UnityEngine.Object.FindObjectOfType<DialogCaptionManager>();
                 build();
             });
         }

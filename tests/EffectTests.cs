@@ -133,12 +133,6 @@ namespace Tests
         {
             GameManager game = WorldSoundTests.Game(MapType.Maze);
             Camera[] cams = { game.cinemaCamera1, game.cinemaCamera2 };
-            foreach (Camera c in cams)
-            {
-                c.gameObject.AddComponent<CC_LookupFilter>().enabled = false;
-                c.gameObject.AddComponent<CameraFilterPack_Oculus_NightVision3>().enabled = false;
-                c.gameObject.AddComponent<FlareLayer>();
-            }
             CC_LookupFilter lookup = cams[0].GetComponent<CC_LookupFilter>();
             game.white_out(0.5f);
             Host.Run(0.25f);
