@@ -50,7 +50,7 @@ namespace UnityEngine
             }
             finally
             {
-                World.suspendedDepth--;
+                World.Resume(false);
             }
             if (wake || !World.Suspended)
             {

@@ -107,11 +107,6 @@ namespace UnityEngine
             return GameObject.Find(path.StartsWith("/") ? path : "/" + path);
         }
 
-        public static string PathOf(GameObject go)
-        {
-            return go.transform.Path;
-        }
-
         static PointerEventData Pointer(GameObject go)
         {
             return new PointerEventData { pointerEnter = go, position = new Vector2(Screen.width / 2f, Screen.height / 2f) };

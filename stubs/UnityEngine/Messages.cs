@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
+        // The parameterless one of those, for the messages sent to every component each frame.
+        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         static MethodInfo[] Methods(Type type, string name)
         {
@@ -105,8 +107,12 @@ namespace UnityEngine
         /// A Unity message such as Awake or Update, if the component has one.
         internal static object Message(Component c, string name)
         {
-            MethodInfo[] ms = Methods(c.GetType(), name);
-            MethodInfo m = ms.FirstOrDefault(x => x.GetParameters().Length == 0);
+            MethodInfo m;
+            if (!messages.TryGetValue((c.GetType(), name), out m))
+            {
+                m = Methods(c.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
+                messages[(c.GetType(), name)] = m;
+            }
             return m == null ? null : Invoke(c, m, null);
         }
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -32,11 +31,6 @@ namespace UnityEngine.SceneManagement
             get { return data != null && data.loaded; }
         }
 
-        public bool IsValid()
-        {
-            return data != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             return data == null ? new GameObject[0] : data.roots.Where(g => !g.destroyed).ToArray();
@@ -55,17 +49,9 @@ namespace UnityEngine.SceneManagement
         static readonly List<PendingLoad> pending = new List<PendingLoad>();
         internal static readonly Dictionary<string, Action> registered = new Dictionary<string, Action>();
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
         internal static void Reset()
         {
             pending.Clear();
-            sceneLoaded = null;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene(World.activeScene);
         }
 
         public static int sceneCount
@@ -76,11 +62,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index)
         {
             return new Scene(World.scenes[index]);
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return new Scene(World.scenes.FirstOrDefault(s => s.name == name));
         }
 
         public static void LoadScene(string sceneName)
@@ -159,7 +140,6 @@ namespace UnityEngine.SceneManagement
                 World.buildingScene = previous;
                 World.Resume();
             }
-            sceneLoaded?.Invoke(new Scene(scene), mode);
         }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     internal sealed class SceneData
     {
-        static int nextHandle = 1;
-        internal readonly int handle = nextHandle++;
         internal string name;
         internal bool loaded = true;
         internal readonly List<GameObject> roots = new List<GameObject>();
@@ -31,12 +29,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static int suspended;
-
-        internal static int suspendedDepth
-        {
-            get { return suspended; }
-            set { suspended = value; }
-        }
 
         sealed class InvokeEntry
         {
@@ -142,9 +134,11 @@ namespace UnityEngine
             suspended++;
         }
 
-        internal static void Resume()
+        /// Ends a suspension; the last one wakes what was made meanwhile, unless wake is false
+        /// (the objects then stay pending, for WakeTree or an outer suspension).
+        internal static void Resume(bool wake = true)
         {
-            if (--suspended > 0)
+            if (--suspended > 0 || !wake)
             {
                 return;
             }
@@ -152,13 +146,7 @@ namespace UnityEngine
             pendingWake.Clear();
             foreach (GameObject go in list)
             {
-                if (go.IsLive && go.activeInHierarchy)
-                {
-                    foreach (Component c in go.components.ToArray())
-                    {
-                        Wake(c);
-                    }
-                }
+                WakeObject(go);
             }
         }
 
@@ -172,18 +160,23 @@ namespace UnityEngine
                 foreach (Transform t in root.transform.SelfAndDescendants().ToArray())
                 {
                     pendingWake.Remove(t.gameObject);
-                    if (t.gameObject.IsLive && t.gameObject.activeInHierarchy)
-                    {
-                        foreach (Component c in t.gameObject.components.ToArray())
-                        {
-                            Wake(c);
-                        }
-                    }
+                    WakeObject(t.gameObject);
                 }
             }
             finally
             {
                 suspended = saved;
+            }
+        }
+
+        static void WakeObject(GameObject go)
+        {
+            if (go.IsLive && go.activeInHierarchy)
+            {
+                foreach (Component c in go.components.ToArray())
+                {
+                    Wake(c);
+                }
             }
         }
 
@@ -215,10 +208,27 @@ namespace UnityEngine
                 Messages.Message(c, "Awake");
             }
             Behaviour b = c as Behaviour;
-            if (b != null && b.enabled && !c.enableCalled && !c.destroyed && c.gameObject.activeInHierarchy)
+            if (b != null && b.enabled && !c.destroyed && c.gameObject.activeInHierarchy)
+            {
+                Enable(c);
+            }
+        }
+
+        static void Enable(Component c)
+        {
+            if (!c.enableCalled)
             {
                 c.enableCalled = true;
                 Messages.Message(c, "OnEnable");
+            }
+        }
+
+        static void Disable(Component c)
+        {
+            if (c.enableCalled)
+            {
+                c.enableCalled = false;
+                Messages.Message(c, "OnDisable");
             }
         }
 
@@ -226,7 +236,6 @@ namespace UnityEngine
         {
             if (Suspended)
             {
-                Defer(go);
                 foreach (Transform t in go.transform.SelfAndDescendants())
                 {
                     Defer(t.gameObject);
@@ -253,10 +262,9 @@ namespace UnityEngine
                     {
                         Wake(c);
                     }
-                    else if (c.enableCalled)
+                    else
                     {
-                        c.enableCalled = false;
-                        Messages.Message(c, "OnDisable");
+                        Disable(c);
                     }
                 }
             }
@@ -268,15 +276,13 @@ namespace UnityEngine
             {
                 return;
             }
-            if (b.enabled && !b.enableCalled)
+            if (b.enabled)
             {
-                b.enableCalled = true;
-                Messages.Message(b, "OnEnable");
+                Enable(b);
             }
-            else if (!b.enabled && b.enableCalled)
+            else
             {
-                b.enableCalled = false;
-                Messages.Message(b, "OnDisable");
+                Disable(b);
             }
         }
 
@@ -307,10 +313,9 @@ namespace UnityEngine
                     Coroutines.StopAll(t.gameObject);
                     foreach (Component c in t.gameObject.components.ToArray())
                     {
-                        if (c.enableCalled && !c.destroyed)
+                        if (!c.destroyed)
                         {
-                            c.enableCalled = false;
-                            Messages.Message(c, "OnDisable");
+                            Disable(c);
                         }
                     }
                 }
@@ -354,11 +359,7 @@ namespace UnityEngine
                 Coroutines.Stop((MonoBehaviour)c, x => true);
                 CancelInvoke((MonoBehaviour)c, null);
             }
-            if (c.enableCalled)
-            {
-                c.enableCalled = false;
-                Messages.Message(c, "OnDisable");
-            }
+            Disable(c);
             if (c.awoken)
             {
                 Messages.Message(c, "OnDestroy");
