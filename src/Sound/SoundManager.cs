@@ -131,15 +131,7 @@ namespace Sound
 		/// </summary>
 		public void Play( string name, string alias, Vector3 position )
 		{
-			SoundInfo info = Lookup( name );
-			if( info == null ){
-				return;
-			}
-			SoundSource source = Prepare( name, alias, info, Pool3D, true );
-			if( source != null ){
-				source.gameObject.transform.position = position;
-				StartVoice( source, SoundLine( name, alias ) );
-			}
+			Play3D( name, alias, null, position );
 		}
 
 		/// <summary>
@@ -147,15 +139,28 @@ namespace Sound
 		/// </summary>
 		public void Play( string name, string alias, GameObject target )
 		{
+			if( target != null ){
+				Play3D( name, alias, target.transform, target.transform.position );
+			}
+			else{
+				Play3D( name, alias, null, null );
+			}
+		}
+
+		/// <summary>
+		/// A 3D voice at the position (at the listener when none is given), following target if set.
+		/// </summary>
+		private void Play3D( string name, string alias, Transform target, Vector3? position )
+		{
 			SoundInfo info = Lookup( name );
 			if( info == null ){
 				return;
 			}
 			SoundSource source = Prepare( name, alias, info, Pool3D, true );
 			if( source != null ){
-				if( target != null ){
-					source.targetObject = target.transform;
-					source.gameObject.transform.position = target.transform.position;
+				source.targetObject = target;
+				if( position.HasValue ){
+					source.gameObject.transform.position = position.Value;
 				}
 				StartVoice( source, SoundLine( name, alias ) );
 			}
