@@ -65,25 +65,7 @@ public static class CommonUtil
     /// </summary>
     public static GameObject FindChildByName(GameObject root, string name)
     {
-        if (root == null)
-        {
-            return null;
-        }
-
-        foreach (Transform child in root.transform)
-        {
-            if (child.name == name)
-            {
-                return child.gameObject;
-            }
-
-            GameObject found = FindChildByName(child.gameObject, name);
-            if (found != null)
-            {
-                return found;
-            }
-        }
-        return null;
+        return GameHelper.HardFindGameObject(root, name, true);
     }
 
     /// <summary>
