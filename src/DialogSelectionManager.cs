@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The two-choice panel shown in cutscenes. The cutscene sets the choice id and what each choice
-/// does to a friendship; GameManager.ConfirmSelectionStatement takes the choice (1 or 2).
+/// The two-choice panel shown in cutscenes. A take's event key puts a choice on show with
+/// show_selection; GameManager.ConfirmSelectionStatement takes the choice (1 or 2).
 /// </summary>
 public class DialogSelectionManager : Singleton<DialogSelectionManager>
 {
@@ -17,6 +17,17 @@ public class DialogSelectionManager : Singleton<DialogSelectionManager>
 	// and by how much.
 	public int[] _friendly_targets = new int[] { -1, -1 };
 	public float[] _friendly_points = new float[] { 0f, 0f };
+
+	// Puts choice id on show: each choice raises friendship slot target_n (-1 none) by point_n.
+	public void show_selection(int id, int target_1, float point_1, int target_2, float point_2)
+	{
+		_current_id = id;
+		_friendly_targets = new int[] { target_1, target_2 };
+		_friendly_points = new float[] { point_1, point_2 };
+		_1_selection_object.interactable = true;
+		_2_selection_object.interactable = true;
+		_selection_panel.SetActive(true);
+	}
 
 	public void add_friendly_point(int index)
 	{

@@ -21,6 +21,14 @@ public class GOTake : MonoBehaviour
 	private bool _loop = false;
 	private float _frame = 1f;
 	private float _speed = 1f;
+	// The frame previewed before the current one; a track that acts on the frames passed acts on
+	// those after it. 0 on the first preview of a play, and just before the last frame on a skip.
+	private float _passed_frame = 0f;
+
+	public float passed_frame
+	{
+		get { return _passed_frame; }
+	}
 
 	public bool is_playing
 	{
@@ -33,6 +41,7 @@ public class GOTake : MonoBehaviour
 		_loop = loop;
 		_speed = 1f;
 		_frame = 1f;
+		_passed_frame = 0f;
 		_is_playing = true;
 		preview_frame(_frame);
 	}
@@ -45,6 +54,7 @@ public class GOTake : MonoBehaviour
 
 		_is_playing = false;
 		_frame = _num_frames;
+		_passed_frame = _num_frames - 1;
 		preview_frame(_frame);
 	}
 
@@ -65,6 +75,7 @@ public class GOTake : MonoBehaviour
 		if (!_is_playing)
 			return;
 
+		_passed_frame = _frame;
 		_frame += Time.deltaTime * _frame_rate * _speed;
 		if (_frame >= _num_frames)
 		{

@@ -9,38 +9,36 @@ using C = EventCutSceneType;
 
 namespace Tests
 {
-    /// <summary>A take's event track: makes its calls on their frames, as the timeline's event keys would.</summary>
-    public class CallTrack : GOTrack
-    {
-        public List<(int frame, Action call)> calls = new List<(int, Action)>();
-        int done;
-
-        public override void previewFrame(float frame, GOTrack extraTrack = null)
-        {
-            done = frame < done ? 0 : done;
-            foreach (var c in calls.Where(c => c.frame > done && c.frame <= frame).ToArray())
-            {
-                c.call();
-            }
-            done = (int)frame;
-        }
-    }
-
     /// <summary>J24 cutscenes, J25 quick-time events.</summary>
     public class CutsceneTests : EventTest
     {
-        GameObject panel;       // what the QTE take shows on its frame 2
         DialogCaptionManager captions;
+        DialogSelectionManager d;
 
-        /// A take of 24 frames a second whose track calls GameManager.FinishCinemaTake on its last frame.
-        static void Take(string name, int frames, Action onFrame2 = null)
+        /// A key of a take's event track: `on` is a target index (1 = GameManager) or an object.
+        static GOEventKey Key(int frame, object on, string method, params object[] args)
+        {
+            GOEventKey key = ScriptableObject.CreateInstance<GOEventKey>();
+            (key._frame, key._method, key._parameters) = (frame, method, args);
+            (key._target, key._target_index) = on is GameObject go ? (go, 0) : (null, (int)on);
+            return key;
+        }
+
+        /// A take of 24 frames a second whose event track has the keys given and GameManager.FinishCinemaTake on its last frame.
+        static void Take(string name, int frames, params GOEventKey[] keys)
         {
             GOTake take = Obj(name).AddComponent<GOTake>();
             (take._name, take._num_frames) = (name, frames);
-            CallTrack track = ScriptableObject.CreateInstance<CallTrack>();
-            track.calls.Add((2, onFrame2 ?? (() => { })));
-            track.calls.Add((frames, () => track.get_event_target_by_index(1).SendMessage("FinishCinemaTake")));
+            GOEventTrack track = ScriptableObject.CreateInstance<GOEventTrack>();
+            track._parent_take = take;
+            track._keys.AddRange(keys.Append(Key(frames, 1, "FinishCinemaTake")));
             take._tracks.Add(track);
+        }
+
+        /// A key on frame 2 that shows choice `id`; the first choice raises SungA's friendship by 30.
+        GOEventKey Choice(int id)
+        {
+            return Key(2, d.gameObject, "show_selection", id, 1, 30f, -1, 0f);
         }
 
         /// Starts the cinema, plays the take, notes the branch (0-2) it reports, ends the cinema.
@@ -55,6 +53,7 @@ namespace Tests
             Game(() =>
             {
                 captions = UnityEngine.Object.FindObjectOfType<DialogCaptionManager>();
+                d = UnityEngine.Object.FindObjectOfType<DialogSelectionManager>();
                 build();
             });
         }
@@ -71,26 +70,44 @@ namespace Tests
         }
 
         [Fact]
-        public void TakesPlayInTheCinemaViewUntilTheirEndOrASkip()
+        public void ATakesEventKeysShowItsCaptionAndChoiceAndItsEndOrTheSkipButtonEndsTheCutscene()
         {
             EventTrigger skippable = null, unskippable = null;
             Stage(() =>
             {
-                Take("CN_0100", 48);
+                Take("CN_0100", 48, Key(2, captions.gameObject, "update_caption_info", 100), Choice(7));
                 Take("CN_0290", 24);
                 (skippable, unskippable) = (Cutscene("CN_0100"), Cutscene("CN_0290"));
             });
             GameObject skip = g.cinemaSkip;
+            const string Panel = "/GameInterface/CinemaSelection/SelectionPanel/";
             (string branch, float t) = Run(skippable, () =>
             {
                 Assert.True(g.cinemaCamera.enabled && !g.mainCamera.camera.enabled && !g.UI.controlls.activeSelf && !skip.activeSelf);
+                Until(() => captions._caption_panel.activeSelf);
+                Assert.Equal("Who is there?", captions._caption_text.text);
+                Click(Panel + "Selection1");
+            });
+            Assert.Equal("1", branch);
+            Assert.InRange(t, 1f, 1.5f);       // the choice's animation plays for a second
+            Assert.Equal(new[] { 0f, 30f, 0f }, Global.playerInfo.friendlyPoint);
+            Assert.True(d._1_selection_object.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Select"));
+            Assert.True(d._2_selection_object.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Hide"));
+
+            (branch, t) = Run(skippable);       // the take's last key ends it
+            Assert.Equal("0", branch);
+            Assert.InRange(t, 2f, 2.4f);
+            Assert.False(captions._caption_panel.activeSelf || d._selection_panel.activeSelf);
+            Assert.True(g.mainCamera.camera.enabled && !g.UI.letterbox.gameObject.activeSelf);
+
+            (branch, t) = Run(skippable, () =>
+            {
                 Host.Run(1.1f);
                 Assert.Equal(Color.black, Find("/GameInterface/Letterbox/Top").GetComponent<Image>().color);
                 Assert.Equal("Skip", skip.GetComponentInChildren<Text>().text);
                 Host.Click(skip);
             });
             Assert.Equal(("0", true), (branch, t < 1.5f));
-            Assert.True(g.mainCamera.camera.enabled && !g.UI.letterbox.gameObject.activeSelf);
 
             (branch, t) = Run(unskippable, () => { Host.Run(0.6f); Assert.False(skip.activeSelf); });   // a take on the skip list
             Assert.InRange(t, 1f, 1.4f);
@@ -102,44 +119,27 @@ namespace Tests
         }
 
         [Fact]
-        public void AChoicePicksTheBranchAddsFriendshipAndALockedOneAsksForThePurchase()
+        public void ALockedChoiceAsksForThePurchaseWhileTheTakeHolds()
         {
             EventTrigger cut = null;
-            int id = 7;
-            DialogSelectionManager d = null;
             Stage(() =>
             {
                 cut = Cutscene("CN_0200");
-                Take("CN_0200", 240, () =>
-                {
-                    (d._current_id, d._friendly_targets, d._friendly_points) = (id, new[] { 1, -1 }, new[] { 30f, 0f });
-                    d._1_selection_object.interactable = d._2_selection_object.interactable = true;
-                    d._selection_panel.SetActive(true);
-                    g.SetCinemaAnimationSpeed(0f);      // held while the choice is shown
-                });
+                Take("CN_0200", 48, Choice(1200), Key(2, 1, "SetCinemaAnimationSpeed", 0f));
             });
-            d = Singleton<DialogSelectionManager>.Instance;
             const string Panel = "/GameInterface/CinemaSelection/SelectionPanel/";
-            (string branch, float t) = Run(cut, () => { Until(() => d._selection_panel.activeSelf); Click(Panel + "Selection1"); });
-            Assert.Equal("1", branch);
-            Assert.InRange(t, 1f, 1.5f);       // the choice's animation plays for a second
-            Assert.Equal(new[] { 0f, 30f, 0f }, Global.playerInfo.friendlyPoint);
-            Assert.True(d._1_selection_object.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Select"));
-            Assert.True(d._2_selection_object.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Hide"));
-
-            id = 1200;
-            (branch, t) = Run(cut, () =>
+            (string branch, float t) = Run(cut, () =>
             {
                 Until(() => d._selection_panel.activeSelf);
                 Click(Panel + "Selection1");
                 Click("/GameInterface/PurchaseUI/Market");
                 Assert.StartsWith("[open] market://details?id=", Lines.Last());
-                Host.Run(1.2f);
-                Assert.Single(got);     // no branch: the choice is locked
+                Host.Run(3f);
+                Assert.Empty(got);     // no branch: the choice is locked, and the take holds
                 Click(Panel + "Selection2");
             });
             Assert.Equal("2", branch);
-            Assert.Equal(30f, Global.playerInfo.friendlyPoint[1]);
+            Assert.Equal(new[] { 0f, 0f, 0f }, Global.playerInfo.friendlyPoint);
         }
 
         [Fact]
@@ -150,12 +150,8 @@ namespace Tests
             {
                 cut = Cutscene("CN_0110");
                 ending = On(Obj("Ending"), E(EventHandleType.OnTrigger), N(K.SendMessage, who: EventTargetObjectType.GameManager, s1: "ShowEndingInfo", s2: "01"));
-                Take("CN_0110", 96, () =>
-                {
-                    captions.update_caption_info(100);
-                    captions.play_sound(new object[] { 100, 1, false });
-                    captions.play_sound(new object[] { 101, 0, false });
-                });
+                GameObject o = captions.gameObject;
+                Take("CN_0110", 96, Key(2, o, "update_caption_info", 100), Key(2, o, "play_sound", 100, 1, false), Key(2, o, "play_sound", 101, 0, false));
             });
             Global.config.language = 2;
             Run(cut, () =>
@@ -186,23 +182,23 @@ namespace Tests
             return go;
         }
 
-        /// A cutscene whose take shows the QTE panel on frame 2 and runs 20 s unless a result ends it.
+        /// A cutscene whose take runs 20 s unless a result ends it.
         EventTrigger QteStage(Action build)
         {
             EventTrigger cut = null;
             Stage(() =>
             {
                 cut = Cutscene("CN_0300");
-                Take("CN_0300", 480, () => panel.SetActive(true));
+                Take("CN_0300", 480);
                 build();
             });
             return cut;
         }
 
+        /// Plays the cutscene with the QTE panel shown.
         string Qte(EventTrigger cut, GameObject qte, Action act)
         {
-            panel = qte;
-            (string branch, float t) = Run(cut, () => { Until(() => qte.activeSelf); Host.Frame(); act(); });
+            (string branch, float t) = Run(cut, () => { qte.SetActive(true); Host.Frame(); act(); });
             qte.SetActive(false);
             return branch;
         }
