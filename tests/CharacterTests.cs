@@ -50,7 +50,6 @@ namespace Tests
 
         Companion Accompany(string data)
         {
-            npc.animator.Play("Idle");   // the stand-in's animator starts in no state
             return Companion.AddCompanion(npc.gameObject, data, false);
         }
 
@@ -94,7 +93,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GuardSeesThePlayerByTheDifficultysDistanceChasesAndHitsThroughTheAttackEvent()
+        public void GuardSeesThePlayerByTheDifficultysDistanceChasesHitsThroughTheAttackClipAndGivesUp()
         {
             Play(LevelofDifficulty.VeryEasy, Posts);
             SecurityGuardBehaviour guard = g.bonGu;
@@ -110,16 +109,20 @@ namespace Tests
             g.player.transform.position = new Vector3(-20f, 0f, 2.5f);
             Host.Run(1f);
             Assert.True(InState(guard, "Attack") && guard.transform.position.z > 1f);   // ran up and swings
-            guard.mesh.SendMessage("SendEventMessage", "CheckAttackHit");   // the swing's animation event
+            Host.Run(0.5f);   // the swing's clip event
             Assert.Equal(80f, Global.playerInfo.curHP);
             Assert.Equal(1, Global.playerInfo.damagedCount);
             Assert.Contains("[sound] SFX_Char_Hit", Lines);
-            g.player.transform.position = new Vector3(-20f, 0f, 8f);
-            guard.mesh.SendMessage("SendEventMessage", "CheckAttackHit");   // out of reach: a miss
-            Assert.Equal(80f, Global.playerInfo.curHP);
-            guard.animator.Play("Idle");   // the swing ends
+            Host.Run(0.8f);
+            Assert.True(InState(guard, "Attack"));   // the next swing
+            g.player.transform.position = new Vector3(-20f, 0f, 17.5f);   // out of reach and of sight before it lands
             Host.Run(0.5f);
-            Assert.True(guard.isChasing && guard.isRun);
+            g.player.transform.position = new Vector3(-20f, 0f, 60f);   // and gone from where it was last seen
+            Host.Run(1f);
+            Assert.True(guard.isChasing && guard.isRun && Global.playerInfo.curHP == 80f);
+            Host.Run(16f);   // runs there, waits, gives up
+            Assert.Contains("[sound] securityguard_missing", Lines);
+            Assert.True(!guard.isChasing && !guard.isRun && InState(guard, "Walk"));   // walks back to its post
         }
 
         [Fact]
@@ -129,15 +132,15 @@ namespace Tests
             g.bonGu.EnableAI(true);
             g.dalSu.EnableAI(true);
             PlayerBehaviour p = g.player;
-            p.transform.position = new Vector3(-17f, 0f, -9f);   // behind both guards, running away
+            p.transform.position = new Vector3(-17f, 0f, -8.7f);   // behind both guards, running away
             p.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
             Global.config.controlType = 3;
             g.UI.isRun = true;
             Host.SetAxis("Vertical", 1f);
-            Host.Run(0.1f);
-            p.OnPlaySound("footstep");   // the run's animation event
+            Host.Run(0.2f);   // to the run clip's first footstep, 0.6 on
+            Assert.Contains("[sound] SFX_Footstep_Stone_M_Shoes_R", Lines);
             Host.SetAxis("Vertical", 0f);
-            Host.Run(0.1f);
+            Host.Frame();
             Assert.Equal(Safety.WARNING, g.bonGu.GetSafety());   // 9.8 away: within Normal's 10
             Assert.Equal(Safety.CAUTION, g.dalSu.GetSafety());   // 10.6 away
             Assert.Contains("[sound] securityguard_suspect", Lines);
@@ -185,15 +188,13 @@ namespace Tests
         public void WaitingCompanionFacesThePlayerForATouchAndTurnsBackAfterwards()
         {
             Play();
-            Host.AddStateBehaviour(npc.animator, "Reaction_Touch", new SM_Reaction());
             Assert.IsType<CompanionWait>(Accompany("SampleWait"));
             Assert.Null(Accompany("NoSuchData"));
             Touch();
             Assert.True(InState(npc, "Reaction_Touch"));
             Host.Run(0.7f);
             Near(new Vector3(-1f, 0f, 0f), npc.transform.forward, 0.01f);   // turned 90° toward the player
-            npc.animator.Play("Idle");   // the reaction ends
-            Host.Run(0.7f);
+            Host.Run(1.5f);   // the reaction ends, and it turns back
             Near(Vector3.forward, npc.transform.forward, 0.02f);
             Touch();
             Assert.True(InState(npc, "Idle"));   // its one touch reaction is spent
@@ -217,8 +218,7 @@ namespace Tests
             Assert.True(InState(npc, "Idle"));
             Host.Run(1f);
             Assert.True(InState(npc, "Reaction_Arrival"));   // a second after arriving
-            npc.animator.Play("Idle");
-            Host.Run(1f);
+            Host.Run(2f);
             Assert.True(InState(npc, "Reaction_Call"));
             Assert.Contains("[sound] breath (GirlMesh(Clone))", Lines);   // its voice
         }
@@ -251,22 +251,21 @@ namespace Tests
             g.bonGu.EnableAI(true);
             Accompany("SampleMove");
             Touch();   // spends one of two touch reactions
-            npc.animator.Play("Idle");
-            Host.Run(1f);
+            Host.Run(2f);
             SaveAndLoadManager.Save(int.MaxValue);
 
             Reload(Posts);
             Assert.True(g.bonGu.IsEnabledAI());
             Assert.False(g.dalSu.IsEnabledAI());
             Assert.Equal(AICharacterBehaviour.MoveState.Move, npc.moveState);
-            Assert.True(InState(npc, "Idle"));
+            Assert.True(InState(npc, "Walk"));   // the state it was saved in
             Assert.Null(npc.GetComponent<CompanyReserved>());
             Assert.Equal(1, npc.GetComponent<CompanionMove>().GetRemainWaypoint());
             Host.Run(3f);
             Near(new Vector3(10f, 0f, 2f), npc.transform.position);
             Touch();
             Assert.True(InState(npc, "Reaction_Touch"));
-            npc.animator.Play("Idle");
+            Host.Run(1.6f);   // the reaction ends
             Touch();
             Assert.True(InState(npc, "Idle"));
         }
@@ -330,8 +329,8 @@ namespace Tests
             Host.Run(1f);
             Assert.InRange(Vector3.Angle(Vector3.forward, toCamera) - Vector3.Angle(bone.forward, toCamera), 55f, 65f);
             npc.animator.Play("Reaction_Touch");   // no tracing outside idle and walk
-            Host.Run(1.5f);
-            Assert.True(Vector3.Angle(Vector3.forward, bone.forward) < 1f);
+            Host.Run(1.2f);
+            Assert.True(Vector3.Angle(npc.transform.forward, bone.forward) < 1f);
         }
 
         [Fact]
@@ -350,7 +349,6 @@ namespace Tests
                 dummy = new GameObject("Dummy").AddComponent<DummyCharacterBehaviour>();
                 dummy.meshPrefab = Resources.Load<GameObject>("Prefabs/Characters/Girl");
             });
-            dummy.animator.Play("Idle");
             Transform bone = dummy.mesh.transform.Find("Bip001/Bip001 Neck/Bip001 Head");
             Host.Run(1f);
             Assert.True(bone.forward.x > 0.5f);   // right, to the sphere

@@ -357,7 +357,6 @@ namespace Tests
             Host.Frame();
             Companion.PauseCompanion(girl.gameObject, true);
             girl.transform.position = V(0f, 0f, 1f);
-            girl.animator.Play("Idle");
             g.mainCamera.localRotation.x = 40f;   // looks down at her
             Host.Run(0.5f);
             Click(Controls + "VirtualPad");

@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine's Animator and animation types: written from what src/ calls. The
-// Animator keeps its parameters and current state, and runs the StateMachineBehaviours attached
-// to a state (by the host, Host.AddStateBehaviour, as a controller asset would) when that state is
-// played; it plays no motion.
+// Animator runs its controller as the views hold it: it enters the default state when enabled,
+// plays the current state's clip for its length (looping or not), calls the clip's events on the
+// components of its object, takes a state's transitions (a parameter's condition, or the end of a
+// clip that does not loop) and runs the state machine behaviours the state names. Play and
+// CrossFade jump straight to a state; a state the controller does not hold plays no clip. No
+// blending, curves, layers or root motion.
 using System.Collections.Generic;
 using System.Text;
 
@@ -11,6 +14,7 @@ namespace UnityEngine
     {
         public int fullPathHash;
         public int shortNameHash;
+        public float normalizedTime;
 
         public bool IsName(string name)
         {
@@ -34,8 +38,49 @@ namespace UnityEngine
         }
     }
 
+    /// A controller: the state an animator enters when enabled, and its states.
     public class RuntimeAnimatorController : Object
     {
+        public string defaultState;
+        public AnimatorControllerState[] states = new AnimatorControllerState[0];
+    }
+
+    /// A state with its clip (seconds, loop, events), its transitions in the order they are tried
+    /// and the type names of its state machine behaviours.
+    public class AnimatorControllerState
+    {
+        public string name;
+        public float length = 1f;
+        public bool loop;
+        public AnimationEvent[] events = new AnimationEvent[0];
+        public AnimatorTransition[] transitions = new AnimatorTransition[0];
+        public string[] behaviours = new string[0];
+    }
+
+    /// Calls functionName, with stringParameter if it takes one, when the clip reaches time (seconds).
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+    }
+
+    public enum AnimatorConditionMode
+    {
+        If,
+        IfNot,
+        Greater,
+        Less
+    }
+
+    /// To the state `to` when the parameter meets the condition (If on a trigger consumes it), or,
+    /// without a parameter, when a clip that does not loop ends.
+    public class AnimatorTransition
+    {
+        public string to;
+        public string parameter;
+        public AnimatorConditionMode mode;
+        public float threshold;
     }
 
     public class Animator : Behaviour
@@ -43,8 +88,12 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         [System.NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-        [System.NonSerialized] readonly Dictionary<int, List<StateMachineBehaviour>> behaviours = new Dictionary<int, List<StateMachineBehaviour>>();
+        [System.NonSerialized] readonly HashSet<int> triggers = new HashSet<int>();
+        [System.NonSerialized] readonly Dictionary<AnimatorControllerState, List<StateMachineBehaviour>> behaviours = new Dictionary<AnimatorControllerState, List<StateMachineBehaviour>>();
         [System.NonSerialized] AnimatorStateInfo current;
+        // The current state in the controller (null when it holds none) and the seconds it has played.
+        [System.NonSerialized] AnimatorControllerState state;
+        [System.NonSerialized] float time;
 
         // The names hashed so far, so that a state played by its hash gets its full path hash.
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
@@ -69,17 +118,6 @@ namespace UnityEngine
                 }
             }
             return unchecked((int)~crc);
-        }
-
-        /// The state machine behaviours of a state, as the controller asset would attach them.
-        internal void AddStateBehaviour(string stateName, StateMachineBehaviour behaviour)
-        {
-            int hash = StringToHash(stateName);
-            if (!behaviours.ContainsKey(hash))
-            {
-                behaviours[hash] = new List<StateMachineBehaviour>();
-            }
-            behaviours[hash].Add(behaviour);
         }
 
         public void SetBool(string name, bool value)
@@ -107,6 +145,7 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             parameters[id] = true;
+            triggers.Add(id);
         }
 
         public void SetTrigger(string name)
@@ -121,6 +160,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            current.normalizedTime = state == null ? 0f : time / state.length;
             return current;
         }
 
@@ -136,24 +176,29 @@ namespace UnityEngine
 
         public void Play(int stateNameHash)
         {
-            List<StateMachineBehaviour> list;
-            if (behaviours.TryGetValue(current.shortNameHash, out list) && current.shortNameHash != stateNameHash)
+            if (current.shortNameHash == stateNameHash)
             {
-                foreach (StateMachineBehaviour b in list.ToArray())
-                {
-                    b.OnStateExit(this, current, 0);
-                }
+                return;
             }
-            bool changed = current.shortNameHash != stateNameHash;
+            foreach (StateMachineBehaviour b in Behaviours(state))
+            {
+                b.OnStateExit(this, current, 0);
+            }
             string name;
             int fullPath = names.TryGetValue(stateNameHash, out name) ? Crc("Base Layer." + name) : stateNameHash;
             current = new AnimatorStateInfo { shortNameHash = stateNameHash, fullPathHash = fullPath };
-            if (changed && behaviours.TryGetValue(stateNameHash, out list))
+            state = null;
+            time = 0f;
+            foreach (AnimatorControllerState s in runtimeAnimatorController == null ? new AnimatorControllerState[0] : runtimeAnimatorController.states)
             {
-                foreach (StateMachineBehaviour b in list.ToArray())
+                if (StringToHash(s.name) == stateNameHash)
                 {
-                    b.OnStateEnter(this, current, 0);
+                    state = s;
                 }
+            }
+            foreach (StateMachineBehaviour b in Behaviours(state))
+            {
+                b.OnStateEnter(this, current, 0);
             }
         }
 
@@ -162,15 +207,105 @@ namespace UnityEngine
             Play(StringToHash(stateName));
         }
 
-        void Update()
+        /// The state machine behaviours of a state, made for this animator when it first enters it.
+        List<StateMachineBehaviour> Behaviours(AnimatorControllerState s)
         {
             List<StateMachineBehaviour> list;
-            if (behaviours.TryGetValue(current.shortNameHash, out list))
+            if (s == null)
             {
-                foreach (StateMachineBehaviour b in list.ToArray())
+                return new List<StateMachineBehaviour>();
+            }
+            if (!behaviours.TryGetValue(s, out list))
+            {
+                list = new List<StateMachineBehaviour>();
+                foreach (string type in s.behaviours)
                 {
-                    b.OnStateUpdate(this, current, 0);
+                    list.Add((StateMachineBehaviour)System.Activator.CreateInstance(PrefabReader.FindType(type), true));
                 }
+                behaviours[s] = list;
+            }
+            return list;
+        }
+
+        void OnEnable()
+        {
+            current = new AnimatorStateInfo();
+            state = null;
+            if (runtimeAnimatorController != null && !string.IsNullOrEmpty(runtimeAnimatorController.defaultState))
+            {
+                Play(runtimeAnimatorController.defaultState);
+            }
+        }
+
+        void Update()
+        {
+            AnimatorControllerState playing = state;
+            if (playing != null)
+            {
+                float before = time;
+                time += Time.deltaTime * speed;
+                foreach (AnimationEvent e in playing.events)
+                {
+                    if (Reached(playing, e.time, before, time))
+                    {
+                        SendMessage(e.functionName, e.stringParameter);
+                    }
+                }
+            }
+            foreach (StateMachineBehaviour b in Behaviours(playing).ToArray())
+            {
+                b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
+            }
+            if (playing == null || playing != state)
+            {
+                return;
+            }
+            foreach (AnimatorTransition t in playing.transitions)
+            {
+                if (string.IsNullOrEmpty(t.parameter) ? !playing.loop && time >= playing.length : Holds(t))
+                {
+                    if (!string.IsNullOrEmpty(t.parameter) && triggers.Remove(StringToHash(t.parameter)))
+                    {
+                        parameters.Remove(StringToHash(t.parameter));
+                    }
+                    Play(t.to);
+                    return;
+                }
+            }
+        }
+
+        /// Whether the clip played over an event's time between the two times: once for a clip that
+        /// does not loop, on every round for one that loops.
+        static bool Reached(AnimatorControllerState s, float at, float before, float after)
+        {
+            if (!s.loop)
+            {
+                return at >= before && at < after;
+            }
+            for (float round = (float)System.Math.Floor(before / s.length) * s.length; round < after; round += s.length)
+            {
+                if (round + at >= before && round + at < after)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        bool Holds(AnimatorTransition t)
+        {
+            object v;
+            parameters.TryGetValue(StringToHash(t.parameter), out v);
+            switch (t.mode)
+            {
+                case AnimatorConditionMode.If:
+                    return v is bool && (bool)v;
+                case AnimatorConditionMode.IfNot:
+                    return !(v is bool && (bool)v);
+                case AnimatorConditionMode.Greater:
+                    return (v is float ? (float)v : 0f) > t.threshold;
+                default:
+                    return (v is float ? (float)v : 0f) < t.threshold;
             }
         }
     }

@@ -190,12 +190,6 @@ namespace UnityEngine
             return GUI.labels.Values;
         }
 
-        /// Attaches a state machine behaviour to an animator's state, as its controller asset would.
-        public static void AddStateBehaviour(Animator animator, string stateName, StateMachineBehaviour behaviour)
-        {
-            animator.AddStateBehaviour(stateName, behaviour);
-        }
-
         /// Presses the key for one frame and releases it in the next.
         public static void PressKey(KeyCode key)
         {

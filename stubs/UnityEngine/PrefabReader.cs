@@ -2,7 +2,8 @@
 // Prefab: { "name", "active", "tag", "layer", "components": [ { "type", "fields": {...} } ],
 // "children": [...] }. A field of a GameObject or Component type names the path of an object
 // inside the same prefab ("" = the root), or "@path" for another prefab under Resources; a
-// field of an art or data type names its Resources path; an event field lists
+// field of an art or data type names its Resources path (or holds its fields, as an animator's
+// controller does); an event field lists
 // { "target": path, "method": name, "arg": value } calls.
 using System;
 using System.Collections;
@@ -191,7 +192,7 @@ namespace UnityEngine
                 GameObject go = Resolve(e.GetString(), root);
                 return go == null ? null : go.GetComponent(type);
             }
-            if (typeof(Object).IsAssignableFrom(type))
+            if (typeof(Object).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String)
             {
                 return Resources.Load(e.GetString(), type);
             }
