@@ -34,6 +34,10 @@ namespace Tests
             Host.Frame();
             Assert.NotNull(Host.Find("/UIIntro/Canvas/LogoKorean"));
             Assert.Null(Host.Find("/UIIntro/Canvas/LogoGlobal"));
+            Host.LoadScene("SceneMainLobby");
+            Host.Run(0.5f);
+            Assert.Equal(new[] { "새 게임", "설정" }, new[] { "NewGame/Text00", "Setting/Text" }.Select(p => Find("/UILobby/Canvas/UILobbyNew(Clone)/Menu/" + p).GetComponent<UnityEngine.UI.Text>().text));
+            Assert.Equal("라이터", Global.itemManager.GetItemInfo(40010).name);
         }
 
         [Fact]
@@ -87,8 +91,7 @@ namespace Tests
 
             Global.config.language = (int)Language.French;
             Global.LoadDataFiles();
-            Assert.Equal("CONTINUE", Global.strings.GetString("CONTINUE"));
-            Assert.Null(Global.itemManager.GetItemInfo(40010));
+            Assert.Equal("Briquet, Grande salle", Global.strings.GetString("{ITEM:40010}, {STR:MAP_HALL}"));
 
             Global.config.language = (int)Language.English;
             Global.LoadDataFiles();
