@@ -60,7 +60,8 @@ namespace Player
             go.tag = tag;
             go.layer = LayerMask.NameToLayer(layer);
             go.transform.position = position;
-            go.AddComponent<CharacterController>();
+            CharacterController controller = go.AddComponent<CharacterController>();
+            controller.center = new Vector3(0f, controller.height * 0.5f, 0f);   // standing on its feet
             if (typeof(AICharacterBehaviour).IsAssignableFrom(typeof(T)))
             {
                 go.AddComponent<NavMeshAgent>().enabled = false;

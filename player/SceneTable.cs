@@ -139,6 +139,8 @@ namespace Player
             intro.startTextAnimator = Label("StartText", intro.startButton, "TOUCH TO START").gameObject.AddComponent<Animator>();
             intro.fadeout = Obj("Fadeout", canvas, false).AddComponent<Image>();
             intro.fadeout.color = new Color(0f, 0f, 0f, 0f);
+            // The game's analytics session (a class internal to the game's assembly).
+            Obj("AdBrixSession").AddComponent(typeof(Global).Assembly.GetType("AdBrixSession"));
         }
     }
 }

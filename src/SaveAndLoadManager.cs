@@ -193,7 +193,7 @@ public static class SaveAndLoadManager
 	// ---- level state ----
 
 	// Every component with a Save receiver on the objects of the loaded scenes, inactive ones
-	// included: a one-shot EventTrigger switches itself off once fired, and that must be kept.
+	// included.
 	static List<Receiver> GetReceivers()
 	{
 		List<GameObject> roots = new List<GameObject>();

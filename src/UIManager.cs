@@ -112,7 +112,7 @@ public class UIManager : Singleton<UIManager>
         // Hides the current top screen so only the new one shows.
         if (mUIStack.Count > 0)
         {
-            if (mUIStack.Peek().gameObject != null) mUIStack.Peek().gameObject.SetActive(false);
+            mUIStack.Peek().gameObject.SetActive(false);
         }
 
         UIInfo uiInfo;
@@ -203,7 +203,7 @@ public class UIManager : Singleton<UIManager>
     public void OnPrevUI()
     {
         UIInfo currUIInfo = mUIStack.Pop();
-        if (currUIInfo.gameObject != null) currUIInfo.gameObject.SetActive(false);
+        currUIInfo.gameObject.SetActive(false);
 
         if (mUIStack.Count > 0)
         {

@@ -12,9 +12,11 @@ namespace Tests
         [Fact]
         public void TitleBootsGlobalAndItsStartButtonLoadsTheLobby()
         {
+            IgaworksUnityAOS.IgaworksUnityPluginAOS.calls.Clear();
             Host.LoadScene(SceneTable.Title);
             Host.Run(0.5f);
             Assert.True(Global.IsInitialized());
+            Assert.Equal(new[] { "InitPlugin", "startApplication", "startSession", "retention:connect" }, IgaworksUnityAOS.IgaworksUnityPluginAOS.calls);   // the analytics session
             Assert.NotNull(Host.Find("/UIIntro/Canvas/LogoGlobal"));
             Assert.Null(Host.Find("/UIIntro/Canvas/LogoKorean"));
             Assert.Contains("[music] main_logo", Lines);

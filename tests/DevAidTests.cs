@@ -115,16 +115,13 @@ namespace Tests
         }
 
         [Fact]
-        public void AdBrixSessionFollowsAwakePauseResumeAndQuit()
+        public void TheTitlesAdBrixSessionFollowsPauseResumeAndQuit()
         {
             var calls = IgaworksUnityPluginAOS.calls;
+            Host.LoadScene(Player.SceneTable.Title);   // holds the session, started there
             calls.Clear();
-            Host.Build(() => new GameObject("AdBrix").AddComponent(typeof(Global).Assembly.GetType("AdBrixSession")));
-            Assert.Equal(new[] { "InitPlugin", "startApplication", "startSession", "retention:connect" }, calls);
-
-            calls.Clear();
-            Find("/AdBrix").SendMessage("OnApplicationPause", true);
-            Find("/AdBrix").SendMessage("OnApplicationPause", false);
+            Find("/AdBrixSession").SendMessage("OnApplicationPause", true);
+            Find("/AdBrixSession").SendMessage("OnApplicationPause", false);
             Application.Quit();
             Assert.Equal(new[] { "endSession", "startSession", "endSession" }, calls);
         }

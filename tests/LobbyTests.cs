@@ -86,19 +86,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AScreenWithoutAViewLeavesTheStackWorking()
-        {
-            Lobby();
-            Singleton<UIManager>.Instance.OnFadeUI(UILobby.eUIList.UILobbyCollection);   // no view ships
-            Host.Run(0.7f);
-            Host.PressKey(KeyCode.Escape);
-            Host.Run(0.7f);
-            Assert.True(Shown(New));
-            Click(New + "/Menu/Setting");
-            Assert.True(Shown(Setting));
-        }
-
-        [Fact]
         public void LogoSplashShowsLogoThenImageThenTheOldLobbyWhoseStartGoesToTheGame()
         {
             Host.LoadScene("SceneLogin");

@@ -138,7 +138,7 @@ namespace Tests
             System.Func<float[]> shape = () => new[] { c.height, c.center.y }.Select(v => (float)System.Math.Round(v, 3)).ToArray();
             Assert.Equal(MainCameraBehaviour.ViewType.ThirdPerson, g.mainCamera.viewType);
             p.SetStandingState(PlayerBehaviour.StandingState.Crawling);
-            Assert.Equal(new[] { 1.2f, -0.4f }, shape());
+            Assert.Equal(new[] { 1.2f, 0.6f }, shape());
             Assert.Equal(97f, Global.playerInfo.breath);
             Assert.Equal(MainCameraBehaviour.ViewType.FirstPerson, g.mainCamera.viewType);
             Host.Frame();
@@ -146,7 +146,7 @@ namespace Tests
             p.SetStandingState(PlayerBehaviour.StandingState.Hiding);   // a crawl only ends standing
             Assert.Equal(PlayerBehaviour.StandingState.Crawling, p.standingState);
             p.SetStandingState(PlayerBehaviour.StandingState.Standing);
-            Assert.Equal(new[] { 2f, 0f }, shape());
+            Assert.Equal(new[] { 2f, 1f }, shape());
             Assert.Equal(MainCameraBehaviour.ViewType.ThirdPerson, g.mainCamera.viewType);
 
             p.SetStandingState(PlayerBehaviour.StandingState.Hiding);
@@ -356,8 +356,7 @@ namespace Tests
             Assert.NotNull(Companion.AddCompanion(girl.gameObject, "SampleMove", false));
             Host.Frame();
             Companion.PauseCompanion(girl.gameObject, true);
-            girl.transform.position = V(0f, 0f, 1f);
-            g.mainCamera.localRotation.x = 40f;   // looks down at her
+            girl.transform.position = V(0f, 0f, 1.2f);   // at eye level ahead
             Host.Run(0.5f);
             Click(Controls + "VirtualPad");
             Assert.True(girl.animator.GetCurrentAnimatorStateInfo(0).IsName("Reaction_Touch"));   // OnTouched: her touch reaction
