@@ -95,6 +95,8 @@ namespace UnityEngine
         [System.NonSerialized] AnimatorControllerState state;
         [System.NonSerialized] float time;
 
+        static readonly List<StateMachineBehaviour> none = new List<StateMachineBehaviour>();
+
         // The names hashed so far, so that a state played by its hash gets its full path hash.
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 
@@ -213,7 +215,7 @@ namespace UnityEngine
             List<StateMachineBehaviour> list;
             if (s == null)
             {
-                return new List<StateMachineBehaviour>();
+                return none;
             }
             if (!behaviours.TryGetValue(s, out list))
             {
