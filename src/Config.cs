@@ -89,7 +89,7 @@ public class Config
 		disableTutorial = false;
 		disablePrologue = false;
 		lowSpecMode = false;
-		bloomEffect = false;
+		bloomEffect = true;
 		depthOfField = false;
 	}
 

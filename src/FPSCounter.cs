@@ -26,9 +26,9 @@ public class FPSCounter : MonoBehaviour
 	}
 
 	void Update () {
-		// Each frame adds its own instant frame rate scaled by timeScale, so the readout is a mean
-		// of per-frame rates and not frames divided by time.
-		accum += Time.timeScale / Time.deltaTime;
+		// Each frame adds its own instant frame rate in real time, so the readout is a mean
+		// of per-frame rates and not frames divided by time, and a pause does not stop it.
+		accum += 1f / Time.unscaledDeltaTime;
 		++ frames;
 	}
 	
@@ -36,6 +36,7 @@ public class FPSCounter : MonoBehaviour
 	IEnumerator FPS()
 	{
 		float fps;
+		yield return new WaitForSeconds (this.frequency);
 		while (true)
 		{
 			// Update the FPS

@@ -410,7 +410,10 @@ public class GameManager : SceneManager
 
 		while (true)
 		{
-			RainEffectBehaviour.effects[index++].OnUpdate(currentCamera.transform, player.zoneTrigger != null && player.zoneTrigger.isOpenSpace);
+			if (currentCamera != null)
+			{
+				RainEffectBehaviour.effects[index++].OnUpdate(currentCamera.transform, player.zoneTrigger != null && player.zoneTrigger.isOpenSpace);
+			}
 			if (index >= RainEffectBehaviour.effects.Count)
 			{
 				index = 0;
@@ -455,6 +458,8 @@ public class GameManager : SceneManager
 	{
 		yield return null;
 		float lastTime = Time.unscaledTime;
+		frameCount = 0;
+		yield return new WaitForSeconds(1.0f);
 		while (true)
 		{
 			// Frames counted in Update are divided by the unscaled seconds since the last sample.
@@ -514,7 +519,7 @@ public class GameManager : SceneManager
 	public void SetVRMode(bool enable)
 	{
 		// Enabling caches both culling masks and renders every layer without clearing. Disabling
-		// restores only when a mask was cached; -1 marks that none was.
+		// restores them only when VR mode was on.
 		if (enable)
 		{
 			cached_main_culling_mask = mainCamera.camera.cullingMask;
@@ -524,7 +529,7 @@ public class GameManager : SceneManager
 			mainCamera.camera.clearFlags = CameraClearFlags.Nothing;
 			pointCamera.camera.clearFlags = CameraClearFlags.Nothing;
 		}
-		else if (cached_main_culling_mask != -1)
+		else if (isVRMode)
 		{
 			mainCamera.camera.cullingMask = cached_main_culling_mask;
 			pointCamera.camera.cullingMask = cached_point_culling_mask;
@@ -1170,12 +1175,13 @@ public class GameManager : SceneManager
 
 	public void EnableSkipButton(bool enable)
 	{
-		StartCoroutine(coroutine_skip_button(enable));
+		StopCoroutine("coroutine_skip_button");
+		StartCoroutine("coroutine_skip_button", enable);
 	}
 
 	IEnumerator coroutine_skip_button(bool enable)
 	{
-		// Showing waits 0.5 s. Hiding is immediate.
+		// Showing waits 0.5 s. Hiding is immediate and cancels a show still waiting.
 		if (enable)
 			yield return new WaitForSeconds(0.5f);
 

@@ -147,6 +147,9 @@ public static class Global
         // 플레이어 설정
         UpdatePlayerSettings();
 
+        // 버전
+        LoadVersion();
+
         // 플레이어 정보
         playerInfo = new PlayerInfo();
 

@@ -19,7 +19,7 @@ namespace Tests
             Host.Build(() => fps = new GameObject("FPS").AddComponent<FPSCounter>());
             FieldInfo color = typeof(FPSCounter).GetField("color", BindingFlags.NonPublic | BindingFlags.Instance);
             Host.Frame();
-            Assert.Equal(Color.red, color.GetValue(fps)); // nothing measured yet
+            Assert.Equal(Color.white, color.GetValue(fps)); // nothing measured yet, no NaN readout
             Host.Run(0.5f);
             Assert.Equal("60.0 FPS\n\n1280 X 720\n\n30", Assert.Single(Host.GUILabels()));
             Assert.Equal(Color.green, color.GetValue(fps));
