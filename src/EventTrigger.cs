@@ -111,7 +111,7 @@ public class EventTrigger : MonoBehaviour
         {
             for (int i = 0; i < collisionObjects.Count; ++i)
             {
-                if (collisionObjects[i].activeInHierarchy == false ||
+                if (collisionObjects[i] == null || collisionObjects[i].activeInHierarchy == false ||
                     collidableTags.ContainsKey(collisionObjects[i].tag) == false)
                 {
                     // Removing by value inside a forward index loop shifts the next element into
@@ -778,7 +778,7 @@ public class EventTrigger : MonoBehaviour
                         p = transform.position + transform.TransformDirection(data.node.vector3Param);
                         break;
                     case EventCoordinateType.LocalCoordinate:
-                        p = transform.position + transform.TransformDirection(data.node.vector3Param - transform.localPosition);
+                        p = transform.parent != null ? transform.parent.TransformPoint(data.node.vector3Param) : data.node.vector3Param;
                         break;
                     case EventCoordinateType.WorldDeltaCoordinate:
                         p = transform.position + data.node.vector3Param;

@@ -135,9 +135,9 @@ public class GOTrack : ScriptableObject
         {
             key.destroy();
         }
+        _keys.Clear();
         destroy_cache();
-        // The track asset itself is destroyed here, so nothing may use it after this call.
-        DestroyImmediate(this);
+        _caches = new List<GOAction>();
     }
 
     //프레임 이후의 키 모두 삭제

@@ -73,9 +73,9 @@ public class QteButtonClickBehaviour : MonoBehaviour
         _timer += Time.deltaTime;
         _decrease_timer += Time.deltaTime;
 
-        // deltaTime is already scaled, so scaling the threshold keeps a drain once per real
-        // second. At timeScale 0.5 the threshold is 0.5 scaled seconds.
-        if (_decrease_timer >= 1.0f * Time.timeScale)
+        // deltaTime is already scaled, so the drain runs once per game second and stops while
+        // timeScale is 0.
+        if (_decrease_timer >= 1.0f)
         {
             _decrease_timer = 0.0f;
             // With defaults, 50 drops by 10 each second and each press adds 15. Four presses reach
@@ -83,7 +83,7 @@ public class QteButtonClickBehaviour : MonoBehaviour
             _current_point += _decrease_point;
         }
         
-        if (_timer <= _duration * Time.timeScale)
+        if (_timer <= _duration)
         {
             if(_current_point >= _complete_point)
             {                

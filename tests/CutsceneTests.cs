@@ -228,6 +228,10 @@ namespace Tests
             });
             Assert.Equal("1", Qte(cut, win.gameObject, () =>
             {
+                Time.timeScale = 0f;    // paused: the meter neither drains nor times out
+                Host.Run(6f);
+                Time.timeScale = 1f;
+                Assert.Equal(50, win._current_point);
                 foreach (string b in new[] { "Left", "Right", "Left", "Right" })
                 {
                     Host.Click(win.transform.Find(b).gameObject);
@@ -246,6 +250,18 @@ namespace Tests
             Assert.Equal("Icon_Phone", item.GetComponent<Image>().sprite.name);
             Assert.True(item.GetComponent<Image>().enabled);
             Assert.Equal("2", Qte(cut, drag, () => { item.set_item_info(10010); Host.Drop(item.gameObject, target.gameObject); }));
+        }
+
+        [Fact]
+        public void DeletingAllKeysEmptiesTheTrackAndKeepsIt()
+        {
+            GOEventTrack track = ScriptableObject.CreateInstance<GOEventTrack>();
+            GOEventKey key = Key(2, 1, "FinishCinemaTake");
+            track._keys.Add(key);
+            track.delete_all_keys();
+            Assert.True(track != null && key == null);
+            Assert.Empty(track._keys);
+            Assert.False(track.has_action_on_frame(2));
         }
 
         [Fact]

@@ -266,6 +266,7 @@ namespace Tests
                 lamp.gameObject.AddComponent<Light>();
                 GameObject sounds = Obj("Sounds", 2f);
                 sounds.transform.SetParent(Obj("Room", 10f).transform, true);
+                sounds.transform.rotation = Quaternion.Euler(0f, 90f, 0f);     // a turned trigger
                 t = On(sounds, E(H.OnTrigger), N(K.Item, EventItemType.AddItem, p2: 10020), N(K.Item, EventItemType.RemoveItem, p2: 40010),
                     N(K.Item, EventItemType.AddMail, p2: 10000), N(K.Item, EventItemType.AddDocument, p2: 1),
                     N(K.Sound, EventSoundType.TwoD, s1: "rain", s2: "drops"), N(K.Sound, EventSoundType.Music, s1: "main_logo"),
