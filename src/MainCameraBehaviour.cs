@@ -127,12 +127,12 @@ public class MainCameraBehaviour : MonoBehaviour
 		switch (viewType)
 		{
 			case ViewType.FirstPerson:
-				UpdateFirstPersonCamera();
                 cameraChangeRatio = 1.0f;
+				UpdateFirstPersonCamera();
 				break;
 			case ViewType.ThirdPerson:
-				UpdateThirdPersonCamera();
                 cameraChangeRatio = 0.0f;
+				UpdateThirdPersonCamera();
 				break;
 		}
 	}

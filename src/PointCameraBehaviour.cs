@@ -103,6 +103,7 @@ public class PointCameraBehaviour : MonoBehaviour {
 				rot = Quaternion.Lerp( currRotation, nextRotation, UnityEngine.Time.unscaledDeltaTime *5.0f );
 				currPosition = pos;
 				currRotation = rot;
+				isStarted    = true;
 			}
 			right = transform.right;
 			right.y = 0.0f;
@@ -358,10 +359,10 @@ public class PointCameraBehaviour : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Retargets the return slide to the reserved pose; has no effect while a view is active.
+	/// Retargets the active view to the reserved pose; has no effect while no view is active.
 	/// </summary>
 	public void SetReservedTransform( bool sliding ) {
-		if ( viewType != PointCameraBehaviour.ViewType.None ) {
+		if ( viewType == PointCameraBehaviour.ViewType.None ) {
 			return;
 		}
 		nextPosition = reservedPosition;

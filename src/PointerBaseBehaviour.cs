@@ -69,6 +69,7 @@ public class PointerBaseBehaviour : UnityEngine.EventSystems.EventTrigger
         // 이미 터치한 경우 처리하지 않는다.
         if (isExistInput) return;
 
+        isExistInput = true;
         pointerID = eventData.pointerId;
         isDragged = false;
         velocity = Vector2.zero;

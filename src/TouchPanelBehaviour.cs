@@ -72,7 +72,7 @@ public class TouchPanelBehaviour : UnityEngine.EventSystems.EventTrigger
         if (!GameManager.instance.mainCamera.camera && !GameManager.instance.pointCamera.camera) return;
 
         // 잡은 드래그 오브젝트 체크
-        ray = (GameManager.instance.mainCamera.camera.enabled ? GameManager.instance.mainCamera.camera : GameManager.instance.pointCamera.camera).ScreenPointToRay(eventData.position);
+        ray = (GameManager.instance.mainCamera.camera && GameManager.instance.mainCamera.camera.enabled ? GameManager.instance.mainCamera.camera : GameManager.instance.pointCamera.camera).ScreenPointToRay(eventData.position);
         // Only a hit tagged "DragObject" within Constants.touchDistance grabs an object; any other
         // hit leaves the press as a plain camera drag.
         if (Physics.Raycast(ray, out raycastHit, Constants.touchDistance, layerMask) && raycastHit.collider.CompareTag("DragObject"))
@@ -166,7 +166,7 @@ public class TouchPanelBehaviour : UnityEngine.EventSystems.EventTrigger
         if (!GameManager.instance.mainCamera.camera && !GameManager.instance.pointCamera.camera) return;
 
         // 클릭된 오브젝트 체크
-        ray = (GameManager.instance.mainCamera.camera.enabled ? GameManager.instance.mainCamera.camera : GameManager.instance.pointCamera.camera).ScreenPointToRay(eventData.position);
+        ray = (GameManager.instance.mainCamera.camera && GameManager.instance.mainCamera.camera.enabled ? GameManager.instance.mainCamera.camera : GameManager.instance.pointCamera.camera).ScreenPointToRay(eventData.position);
         if (Physics.Raycast(ray, out raycastHit, Constants.touchDistance, layerMask))
         {
             // 이벤트 트리거가 설치된 오브젝트

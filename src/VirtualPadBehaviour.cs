@@ -61,8 +61,8 @@ public class VirtualPadBehaviour : MonoBehaviour
     private Vector3 vec  = Vector3.zero;
 
     /// <summary>
-    /// Filled in Awake from anchoredPosition but written back in Update as world position, so the
-    /// two spaces are assumed to match for the saved values.
+    /// Filled in Awake from anchoredPosition and written back in Update as anchoredPosition outside
+    /// corner mode.
     /// </summary>
     private Vector3[] padPivotPositions = null; // 各左右手パッドの初期ピボット位置
 
@@ -220,7 +220,14 @@ public class VirtualPadBehaviour : MonoBehaviour
                 vec.x = attachMovePadToCorner ? (padRadius + 40) * transform.lossyScale.y : padPivotPositions[i].x;
                 vec.y = attachMovePadToCorner ? (padRadius + 40) * transform.lossyScale.y : padPivotPositions[i].y;
 
-                padPivots[i].position = vec;
+                if (attachMovePadToCorner)
+                {
+                    padPivots[i].position = vec;
+                }
+                else
+                {
+                    ((RectTransform) padPivots[i]).anchoredPosition = vec;
+                }
             }
         }
 

@@ -78,6 +78,10 @@ namespace Tests
             Host.Drag(pad, 100f, 50f);   // from the screen centre: the sight pointer
             Near(20f, p.transform.eulerAngles.y);   // 0.2° a pixel
             Near(7f - 10f, g.mainCamera.localRotation.x);   // pitch from 7°, at most 10° a frame
+            Transform pivot = pad.GetComponent<VirtualPadBehaviour>().padPivots[1];
+            pivot.position = V(855f, 105f, 0f);   // where a 0.75-scale canvas lays out its anchored (1140, 140)
+            Host.Frame();
+            Assert.Equal(V(855f, 105f, 0f), pivot.position);   // the pad keeps it
 
             Global.config.controlType = 3;
             p.transform.rotation = Quaternion.identity;
@@ -242,8 +246,12 @@ namespace Tests
             PointCameraBehaviour point = g.pointCamera;
             point.StartPointCameraToFlying();
             Host.Frame();
-            Assert.Equal(new[] { true, false }, new[] { point.camera.enabled, g.mainCamera.camera.enabled });
+            Assert.Equal(new[] { true, false, true }, new[] { point.camera.enabled, g.mainCamera.camera.enabled, point.isStarted });
             Near(g.mainCamera.transform.position, point.transform.position);
+            point.reservedPosition = V(0f, 3f, 2f);
+            point.SetReservedTransform(false);   // the flight jumps to the reserved pose
+            Host.Frame();
+            Near(V(0f, 3f, 2f), point.transform.position, 0.02f);
             point.EndPointCamera(true);
             Host.Run(1f);
             Assert.True(point.camera.enabled);   // still sliding back
@@ -259,6 +267,7 @@ namespace Tests
             point.StartPointCameraToObserver(box, false, 1f, new Vector2(-30f, 30f), new Vector2(-20f, 20f), Vector2.zero);
             Host.Run(0.5f);
             Near(V(0f, 1f, 4f), point.transform.position, 0.02f);
+            Assert.True(point.isStarted);   // started without a slide
             Assert.False(box.GetComponent<Collider>().enabled);
             Assert.Equal(3f, point.light.range);
             Host.Drag(Find(Controls + "TouchPanel"), 400f, 0f);   // orbits, held at 30°
@@ -343,6 +352,12 @@ namespace Tests
             button.transform.position = V(0f, 1.5f, 1.5f);
             Tap("TouchPanel");
             Assert.False(button.isTriggered);
+            PointerBaseBehaviour pointer = null;
+            Host.Build(() => pointer = new GameObject("Pointer").AddComponent<PointerBaseBehaviour>());
+            pointer.virtualPad = g.UI.virtualPad;
+            Host.Click(pointer.gameObject);   // a pointer on the base press handler taps too
+            Host.Run(0.2f);
+            Assert.True(button.isTriggered);
 
             button.gameObject.SetActive(false);
             crate.gameObject.SetActive(true);
