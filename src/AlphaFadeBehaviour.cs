@@ -44,14 +44,16 @@ public class AlphaFadeBehaviour : MonoBehaviour
 			for (int i = 0; i < renderer_objects.Length; ++i)
 			{
 				_store_shader[i] = renderer_objects[i].material.shader;
-				renderer_objects[i].material.shader = _change_shader;
-
 				_store_colors[i] = renderer_objects[i].material.color;
 			}
 		}
 
+		// The swap runs on every fade, since an inverted fade restores the originals when it ends.
 		for (int i = 0; i < renderer_objects.Length; ++i)
+		{
+			renderer_objects[i].material.shader = _change_shader;
 			renderer_objects[i].enabled = true;
+		}
 
 		// Starting from the highest current alpha lets a reversed fade continue where the last one
 		// stopped.

@@ -50,7 +50,7 @@ public class DissolveShaderBehaviour : MonoBehaviour
 			time += Time.deltaTime;
 		}
 		
-		renderer.material.SetFloat(param, 1);
+		renderer.material.SetFloat(param, 0);
 		
 		gameObject.SetActive(false);
 	}

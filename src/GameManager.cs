@@ -410,7 +410,9 @@ public class GameManager : SceneManager
 
 		while (true)
 		{
-			RainEffectBehaviour.effects[index++].OnUpdate(currentCamera.transform, player.zoneTrigger != null && player.zoneTrigger.isOpenSpace);
+			// A destroyed effect leaves the list, so the index may be past its end for one frame.
+			if (index < RainEffectBehaviour.effects.Count)
+				RainEffectBehaviour.effects[index++].OnUpdate(currentCamera.transform, player.zoneTrigger != null && player.zoneTrigger.isOpenSpace);
 			if (index >= RainEffectBehaviour.effects.Count)
 			{
 				index = 0;

@@ -97,7 +97,7 @@ public class ItemRendererBehaviour : MonoBehaviour
 				// 출력할 아이템의 위치 설정
 				obj.transform.position = transform.position + transform.TransformDirection(resource.transform.localPosition);
 				//출력할 아이템의 방향 설정
-				obj.transform.rotation = resource.transform.localRotation * transform.rotation;
+				obj.transform.rotation = transform.rotation * resource.transform.localRotation;
 				
                 //리소스 스케일 조정
                 obj.transform.localScale = new Vector3(scale, scale, scale);

@@ -102,6 +102,9 @@ public class LighterBehaviour : MonoBehaviour
         if (light != null && light.enabled)
             light.range = Mathf.Min(light.range + Time.deltaTime * 8.0f, range);
 
+        if (light == null)
+            return;
+
         // Inside a zone whose light controller is off, the light uses its original mask; otherwise
         // it skips the player and character layers.
         if (GameManager.instance.player.zoneTrigger != null && GameManager.instance.player.zoneTrigger.lightController != null && !GameManager.instance.player.zoneTrigger.lightController.isTurnOn)

@@ -21,6 +21,12 @@ public class ParticleCamera : MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        // The texture is not freed with the camera.
+        Destroy(_renderTexture);
+    }
+
     System.Collections.IEnumerator RenderParticles()
     {
         while (true)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Turns rain particles and sound on when the target is within maxDistance; each instance registers
-/// itself in effects.
+/// itself in effects while it lives.
 /// </summary>
 public class RainEffectBehaviour : MonoBehaviour {
 	public float maxDistance = 5.0f;
@@ -29,6 +29,10 @@ public class RainEffectBehaviour : MonoBehaviour {
 		minHeight = ( GameHelper.GetCurrentFloor( transform.position ) - 1 ) * 3.0f + -0.1f;
 		maxHeight = ( GameHelper.GetCurrentFloor( transform.position ) - 1 ) * 3.0f + 3.0f;
 		effects.Add( this );
+	}
+
+	private void OnDestroy() {
+		effects.Remove( this );
 	}
 
 	public void OnUpdate( Transform target, bool isOpenSpace ) {

@@ -65,6 +65,16 @@ public class RenderGroupBehaviour : MonoBehaviour {
 		}
 	}
 
+	private void OnDestroy() {
+		// A destroyed group leaves the registry, and a portal with no groups left is dropped.
+		for ( int i = 0; linkedOcclusionPortals != null && i < linkedOcclusionPortals.Length; ++i ) {
+			List<RenderGroupBehaviour> others;
+			if ( linkedPortalInfos.TryGetValue( linkedOcclusionPortals[i], out others ) && others.Remove( this ) && others.Count == 0 ) {
+				linkedPortalInfos.Remove( linkedOcclusionPortals[i] );
+			}
+		}
+	}
+
 	private void GetRenderersAndParticles( GameObject go, bool excluded ) {
 		// A nested group manages its own children, so recursion stops there.
 		if ( go.GetComponent<RenderGroupBehaviour>() != null ) {

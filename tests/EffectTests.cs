@@ -83,6 +83,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AnInvertedAlphaFadeSwapsTheShaderAgainOnEachFade()
+        {
+            AlphaFadeBehaviour fade = Add<AlphaFadeBehaviour>("Ghost");
+            fade._change_shader = Shader("Transparent");
+            fade._fade_time = 0.5f;
+            fade.invert = true;
+            Renderer body = Add<MeshRenderer>("Body", fade);
+            body.sharedMaterial = new Material(Shader("Standard"));
+            Host.PressKey(KeyCode.Q);                           // fade out, then the original shader back
+            Host.Run(0.7f);
+            Assert.Equal("Standard", body.material.shader.name);
+            Host.PressKey(KeyCode.E);                           // fade in
+            Host.Run(0.2f);
+            Assert.Equal("Transparent", body.material.shader.name);
+        }
+
+        [Fact]
         public void TweenAlphaFadesItsImageOutAndHidesItThenFadesBackIn()
         {
             TweenAlphaBehaviour tween = Add<TweenAlphaBehaviour>("Hint");
@@ -126,6 +143,19 @@ namespace Tests
             Host.Run(0.3f);
             Assert.False(statue.gameObject.activeSelf);
             Assert.Equal("Standard", r[2].material.shader.name);
+        }
+
+        [Fact]
+        public void ACinemaDissolveStartedAfterAnEarlierOneStartsFromTheBeginning()
+        {
+            CinemaDissolve statue = Add<MeshRenderer>("Statue").gameObject.AddComponent<CinemaDissolve>();
+            statue.dissolve_shader = Shader("Dissolve");
+            statue.complete_shader = Shader("Standard");
+            statue.start_invert_dissolve();                     // 0 → above 1
+            Host.Run(1.5f);
+            statue.start_dissolve();                            // 1 → below 0
+            Host.Run(0.5f);
+            Assert.InRange(statue.GetComponent<Renderer>().material.GetFloat("_DissolvePower"), 0.4f, 0.8f);
         }
 
         [Fact]

@@ -134,5 +134,25 @@ namespace Tests
             Host.Run(0.5f);
             Assert.Equal(new[] { true, true }, On());
         }
+
+        [Fact]
+        public void ARainEffectThatIsDestroyedLeavesTheListAndTheOthersKeepWorking()
+        {
+            RainEffectBehaviour near = null, far = null;
+            Game(MapType.Maze, () =>
+            {
+                near = new GameObject("Rain").AddComponent<RainEffectBehaviour>();
+                far = new GameObject("Rain").AddComponent<RainEffectBehaviour>();
+                far.transform.position = new Vector3(20f, 0f, 20f);
+                far.particle = new GameObject("Particle").AddComponent<ParticleSystem>();
+            });
+            Object.Destroy(near.gameObject);
+            MoveTo(20f, 0f, 20f);
+            Assert.Equal(new[] { far }, RainEffectBehaviour.effects);
+            Assert.True(far.particle.gameObject.activeSelf);
+            Object.Destroy(far.gameObject);
+            Host.Run(0.2f);                         // no effects left: the round-robin waits
+            Assert.Empty(RainEffectBehaviour.effects);
+        }
     }
 }
