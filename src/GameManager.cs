@@ -410,7 +410,8 @@ public class GameManager : SceneManager
 
 		while (true)
 		{
-			if (currentCamera != null)
+			// A destroyed effect leaves the list, so the index may be past its end for one frame.
+			if (currentCamera != null && index < RainEffectBehaviour.effects.Count)
 			{
 				RainEffectBehaviour.effects[index++].OnUpdate(currentCamera.transform, player.zoneTrigger != null && player.zoneTrigger.isOpenSpace);
 			}
