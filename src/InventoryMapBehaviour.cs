@@ -15,7 +15,7 @@ public class InventoryMapBehaviour : InventoryMenuBehaviour
 
     public Image playerMarker;
     public Vector2[] mapPosAdjust = new Vector2[] { new Vector2(0f, 0f), new Vector2(0f, 0f), new Vector2(0f, 0f), new Vector2(0f, 0f) };
-    public float[] mapScaleAdjust = new float[] { 0.1f, 0.1f, 0.1f };
+    public float[] mapScaleAdjust = new float[] { 0.1f, 0.1f, 0.1f, 0.1f };
 
     private int curSelMenu = -1;
     /// <summary>

@@ -43,7 +43,7 @@ public class MonologueMessageBarBehaviour : MonoBehaviour
         size.x = rectTransform.rect.width;
         size.y = rectTransform.rect.height;
 
-        if (rectTransform != null)
+        if (rectTransform != null && text != null)
         {
             // The text width is capped at the bar width, e.g. preferred 300 in a 500-wide bar
             // gives 300.
@@ -52,7 +52,7 @@ public class MonologueMessageBarBehaviour : MonoBehaviour
             text.transform.GetComponent<RectTransform>().sizeDelta = size;
         }
 
-        if (bubble != null)
+        if (bubble != null && text != null)
         {
             Vector3 pos = bubble.transform.localPosition;
             // 백그라운드 이미지 텍스트 사이즈

@@ -36,7 +36,7 @@ public class SavePanelBehaviour : MonoBehaviour {
 
     void UpdateSaveSlot()
 	{
-        uiTextMarkerCnt.text = string.Empty;
+        uiTextMarkerCnt.text = string.Format(Global.strings.GetString("UI_SAVE_MARKER_CNT"), Global.playerInfo.GetItemQuantity((int)ItemID.SavedMarker));
 
         if (saveSlots == null)
 			return;

@@ -54,9 +54,10 @@ public class UILobby : MonoBehaviour
 	private void Awake()
 	{
 		Global.Create();
-		// Needs a root object named ScreenFader; if it is absent the fade calls below are skipped,
+		// Uses a root object named ScreenFader; if it is absent the fade calls below are skipped,
 		// but Fade itself does not check.
-		mScreenFader = GameObject.Find("/ScreenFader").GetComponent<ScreenFaderBehaviour>();
+		GameObject screenFader = GameObject.Find("/ScreenFader");
+		mScreenFader = screenFader != null ? screenFader.GetComponent<ScreenFaderBehaviour>() : null;
 		uiTextVersion.text = string.Empty;
 	}
 

@@ -10,8 +10,8 @@ public class UILobbyContinue : UILobbyMonobehaviour
 
 	private void Awake()
 	{
-		// Starts transparent; the animator enabled in Start is expected to reveal the panel, and
-		// OnDisable resets alpha to 1.
+		// Starts transparent; the animator enabled in Start and on every show is expected to reveal
+		// the panel, and OnDisable resets alpha to 1.
 		GetComponent<CanvasGroup>().alpha = 0f;
 		variable = GetComponent<UILobbyContinueVariable>();
 		SetButtonListener(variable.V_Button_BTNClickEvent0);
@@ -61,6 +61,7 @@ public class UILobbyContinue : UILobbyMonobehaviour
 
 	private void OnEnable()
 	{
+		animator.enabled = true;
 		int outChapterNumber = 0;
 		if (SaveAndLoadManager.IsAutoSaveContinuous(ref outChapterNumber))
 		{

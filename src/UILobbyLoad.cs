@@ -28,8 +28,10 @@ public class UILobbyLoad : MonoBehaviour
 
 	private void OnEnable()
 	{
-        // Selection is cleared on every opening; OnDisable has already hidden the detail panel and
-        // checks.
+        // Selection is cleared on every opening, the last chosen toggle switched off; OnDisable has
+        // already hidden the detail panel and checks.
+        if (mSelectToggle != null)
+            mSelectToggle.isOn = false;
         mSelectToggle = null;
 		// Registered only while enabled so that a deletion in UILobbyLoadDetail refreshes the list
 		// only when it is visible.

@@ -24,13 +24,14 @@ public class UILobbyNew : UILobbyMonobehaviour
 
     void Start()
     {
-        // The animator is switched on here and off in OnDisable, so it only runs while the screen
-        // is showing.
+        // The animator is switched on here and on every show in OnEnable, and off in OnDisable, so
+        // it only runs while the screen is showing.
         animator.enabled = true;
     }
 
     void OnEnable()
     {
+        animator.enabled = true;
         int currentStep = 0;
         // currentStep is filled by the call and only read in the very-hard branch.
         if (SaveAndLoadManager.IsAutoSaveContinuous(ref currentStep))

@@ -266,16 +266,19 @@ public class UIManager : Singleton<UIManager>
 
     void OnEscape()
     {
+        // Escape waits out a fade, as the fading screen calls do.
+        if (mFading) return;
+
         // An open popup takes the Escape press first, so it closes before any screen does.
         if (!Singleton<PopupManager>.Instance.OnEscape())
         {
-            // On the bottom screen Escape offers to quit instead of popping. An empty stack would
-            // throw at Peek.
+            // On the bottom screen Escape offers to quit instead of popping; with no screen it does
+            // nothing.
             if (mUIStack.Count == 1)
             {
                 CommonUtil.ShowQuitPopup();
             }
-            else
+            else if (mUIStack.Count > 1)
             {
                 var ui = mUIStack.Peek();
                 if (ui.escapeAble)

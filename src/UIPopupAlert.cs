@@ -185,7 +185,7 @@ public class UIPopupAlert : UIPopup
 				rtPanel.sizeDelta = new Vector2(rtPanel.sizeDelta.x, mMaxHeight);
 
 				// 라벨 포지션 보정
-				rtText.anchoredPosition = new Vector2(0.0f, -(textHeight - (mMaxHeight - mMargin) / 2.0f));
+				rtText.anchoredPosition = new Vector2(0.0f, -(textHeight - (mMaxHeight - mMargin)) / 2.0f);
 
 				m_variable.v_ScrollRect.vertical = true;
 			}

@@ -97,6 +97,7 @@ namespace Tests
             Host.Frame();
             Assert.Contains("[sound] SFX_UI_Save_Up", Lines);
             Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("Save markers: 0", Texts(UI + "SavePanel/MarkerCount")[0]);
             GM.isSaveEnable = false;
             Click(Slots + "Slot2");
             GM.isSaveEnable = true;
@@ -242,6 +243,9 @@ namespace Tests
             Assert.True(bar.GetCurrentAnimatorStateInfo(0).IsName("Show"));
             Host.Run(5.1f);
             Assert.True(bar.GetCurrentAnimatorStateInfo(0).IsName("Hide"));
+            GM.UI.monologueMessageBar.text = null;     // a bar without its text still shows
+            GM.UI.monologueMessageBar.SetText("Quiet.");
+            Assert.True(bar.GetCurrentAnimatorStateInfo(0).IsName("Show"));
 
             GM.UI.transform.Find("DialogBox").GetComponent<DialogBoxBehaviour>().ShowDialog("Who is there?");
             Assert.Equal("Who is there?", Texts(UI + "DialogBox/Text")[0]);

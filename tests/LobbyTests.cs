@@ -53,6 +53,7 @@ namespace Tests
             Host.PressKey(KeyCode.Escape);
             Assert.True(Shown(New));
             Assert.False(Shown(Setting));
+            Assert.True(Find(New).GetComponent<Animator>().enabled);
 
             Click(New + "/Menu/Setting");
             Click(Setting + "/Home");

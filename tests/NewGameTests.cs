@@ -127,6 +127,24 @@ namespace Tests
             Assert.Equal(new[] { "SceneGame" }, Host.ActiveScenes());
         }
 
+        [Fact]
+        public void LoadForgetsTheChosenSlotOnLeavingSoItOpensAgainOnReturn()
+        {
+            const string Load = Canvas + "UILobbyLoad(Clone)/";
+            SaveAs(1, MapType.Hall, LevelofDifficulty.Hard, 3725f);
+            SaveAs(3, MapType.NewBuilding, LevelofDifficulty.Easy, 59f);
+            Lobby(true);
+            Click(Canvas + "UILobbyContinue(Clone)/Menu/Load");
+            Click(Load + "Slots/Slot1");
+            Click(Load + "Back");
+            Assert.True(Find(Canvas + "UILobbyContinue(Clone)").GetComponent<Animator>().enabled);
+            Click(Canvas + "UILobbyContinue(Clone)/Menu/Load");
+            Click(Load + "Slots/Slot1");
+            Assert.Equal("Hall", TextAt(Load + "Detail/SaveFile/Desc"));
+            Click(Load + "Slots/Slot3");
+            Assert.False(Find(Load + "Slots/Slot1").GetComponent<Toggle>().isOn);
+        }
+
         static void Stage(string button)
         {
             Host.LoadScene("SceneStage");

@@ -65,6 +65,7 @@ namespace Tests
             Host.Frame();
             Assert.Equal(600f, Rect(Panel).sizeDelta.y);
             Assert.True(Find(Alert + "Scroll").GetComponent<ScrollRect>().vertical);
+            Assert.Equal(-(576f - 350f) / 2f, Rect(Alert + "Scroll/Content").anchoredPosition.y, 3);   // its top at the view's top
             Assert.Equal(-150f, Rect(Alert + "Positive").anchoredPosition.x);
             Click(Alert + "Positive");
             Popup<UIPopupAlert>().SetMessage("short").SetPositiveListener("OK").Show();
