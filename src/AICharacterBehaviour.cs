@@ -136,6 +136,8 @@ public class AICharacterBehaviour : CharacterBehaviour
 
         navMeshAgent.enabled = false;
         moveState = MoveState.Stop;
+        // As on enable, so a later Move to the target it was heading for is not ignored.
+        destPosition = transform.position;
         isMoving = false;
         isRun = false;
     }

@@ -145,7 +145,7 @@ public class CharacterBehaviour : MonoBehaviour
             return;
         }
 
-        if (mesh != null)
+        if (mesh != null && mesh != meshObject)
         {
             // Destroy takes effect at the end of the frame, so references are cleared now to stop
             // anything using the old mesh.
@@ -292,7 +292,7 @@ public class CharacterBehaviour : MonoBehaviour
             return;
         }
 
-        int state = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
+        int state = (animator != null) ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash : 0;
         // Only the first two idle hashes make the head follow the camera.
         if (state == 2081823275 ||
             state == 765711723 )

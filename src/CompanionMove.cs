@@ -116,10 +116,10 @@ public class CompanionMove : Companion
 	{
 		// Done when the agent is off, within stopping distance, or within five times it once the
 		// player is close. e.g. a stopping distance of 0.5 stops at 0.5, or at 2.5 when the player
-		// is near.
+		// is near. The actor counts no distance until its path to the new waypoint is in place.
 		if( NavAgent.enabled == false ||
-			NavAgent.remainingDistance <= NavAgent.stoppingDistance ||
-			(NavAgent.remainingDistance <= NavAgent.stoppingDistance * 5 && !NeedWaitPlayer()) )
+			CompanionActor.IsArrived( NavAgent.stoppingDistance ) ||
+			(CompanionActor.IsArrived( NavAgent.stoppingDistance * 5 ) && !NeedWaitPlayer()) )
 		{
 			if( m_WayPoint.Count > 0 )
 			{

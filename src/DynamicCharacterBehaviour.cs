@@ -109,7 +109,8 @@ public class DynamicCharacterBehaviour : MonoBehaviour
 			isEnter = _isEnter;
 			checkEnter = false;
 
-			mesh.SetActive(_isEnter);
+			if (mesh != null)
+				mesh.SetActive(_isEnter);
 			
 			if (_isEnter)
 			{

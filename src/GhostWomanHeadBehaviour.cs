@@ -91,9 +91,9 @@ public class GhostWomanHeadBehaviour : MonoBehaviour {
     }
 
     void SleepBehaviour() {
-        // Cooldown only counts down on Hard or above; on easier settings the head appears only
-        // after WakeUp sets the cooldown.
-        if ((int)Global.playerInfo.difficulty >= (int)LevelofDifficulty.Hard) {
+        // The table's cooldown only counts down on Hard or above; on easier settings the head
+        // appears only after WakeUp sets the one-second cooldown, which counts down everywhere.
+        if ((int)Global.playerInfo.difficulty >= (int)LevelofDifficulty.Hard || this.cooltime <= 1.0f) {
             this.cooltime = Mathf.Max(this.cooltime - Time.deltaTime, 0.0f);
         }
         if (this.cooltime > 0.0f) {
@@ -121,10 +121,12 @@ public class GhostWomanHeadBehaviour : MonoBehaviour {
     }
 
     void WakeUpBehaviour() {
-        // Going to sleep restarts the cooldown path without fading; visibility stays at its last
-        // value.
+        // Going to sleep restarts the cooldown path; the head fades out and its sound stops, as
+        // when the player escapes.
         if (GameManager.instance.player.isDead) {
             this.isWakeup = false;
+            this.visibility = 0.0f;
+            Global.sound.Stop(this.name, false);
             return;
         }
 

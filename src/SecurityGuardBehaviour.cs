@@ -383,7 +383,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 			// crouched player offers a lower target that cover can hide.
 			targetDir = GameManager.instance.player.transform.position 
 				+ (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing ? Vector3.up : Vector3.up * 0.4f) 
-					- this.headTransform.position;
+					- lookPos;
 			distance = targetDir.sqrMagnitude;
 			
 			if (distance < GameHelper.Pow2 (Constants.securityGuardFarDistance[(int)Global.playerInfo.difficulty-1]))
@@ -589,7 +589,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 		
 		while (true)
 		{
-			Global.sound.Play (this.whistleSoundName, this.name + "_Whistle", this.headTransform.gameObject);
+			Global.sound.Play (this.whistleSoundName, this.name + "_Whistle", this.headTransform != null ? this.headTransform.gameObject : this.gameObject);
 			yield return new WaitForSeconds (30f);
 		}
 	}
@@ -655,7 +655,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 			
 			targetDir = GameManager.instance.player.transform.position 
 				+ (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing ? Vector3.up : Vector3.up * 0.4f) 
-					- this.headTransform.position;
+					- lookPos;
 			distance = targetDir.sqrMagnitude;
 			
 			if (!this.isChasing)
@@ -847,7 +847,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 			
 			targetDir = GameManager.instance.player.transform.position 
 				+ (GameManager.instance.player.standingState == PlayerBehaviour.StandingState.Standing ? Vector3.up : Vector3.up * 0.4f) 
-					- this.headTransform.position;
+					- lookPos;
 			distance = targetDir.sqrMagnitude;
 
 			if (Physics.SphereCast (lookPos, 0.1f, targetDir, out hitInfo, Constants.securityGuardFarDistance[(int)Global.playerInfo.difficulty-1], layerMask) &&

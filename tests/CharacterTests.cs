@@ -154,6 +154,29 @@ namespace Tests
         }
 
         [Fact]
+        public void GuardWhoseMeshHasNoHeadBoneSeesFromItsOwnHeight()
+        {
+            SecurityGuardBehaviour guard = null;
+            Play(LevelofDifficulty.Normal, () =>
+            {
+                GameObject go = new GameObject("Guard3");
+                go.AddComponent<CharacterController>().center = Vector3.up;
+                go.AddComponent<NavMeshAgent>().enabled = false;
+                GameObject body = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/Guard"));
+                body.transform.Find("Bip001/Bip001 Head").name = "Bip001 Skull";   // no head bone
+                body.transform.parent = go.transform;   // adopted as its mesh
+                guard = go.AddComponent<SecurityGuardBehaviour>();
+                guard.meshPrefab = body;
+                go.transform.position = new Vector3(-20f, 0f, -10f);
+                Point(go.transform.position, 100f);
+            });
+            guard.EnableAI(true);
+            g.player.transform.position = new Vector3(-20f, 0f, -5f);   // ahead
+            Host.Run(0.5f);
+            Assert.Equal(Safety.DANGER, guard.GetSafety());
+        }
+
+        [Fact]
         public void NpcWalksPausesResumesAndTurnsWhereItArrivesThroughItsNavAgent()
         {
             Play();
@@ -173,6 +196,9 @@ namespace Tests
             held = npc.transform.position;
             Host.Run(0.5f);
             Assert.Equal(held, npc.transform.position);
+            npc.Move(new Vector3(10f, 0f, 5f), 0f);   // on again to the same spot
+            Host.Run(0.5f);
+            Assert.True(npc.transform.position.z > held.z + 0.2f);
 
             npc.Move(new Vector3(12f, 0f, 1f), 90f, Mathf.Infinity);
             Host.Frame();
@@ -221,6 +247,19 @@ namespace Tests
             Host.Run(2f);
             Assert.True(InState(npc, "Reaction_Call"));
             Assert.Contains("[sound] breath (GirlMesh(Clone))", Lines);   // its voice
+        }
+
+        [Fact]
+        public void WalkingCompanionTakenOnWhileTheNpcTurnsStillGoesToItsFirstWaypoint()
+        {
+            Play();
+            g.player.transform.position = new Vector3(11.5f, 0f, 0.5f);   // close by
+            npc.Move(new Vector3(10f, 0f, 0.5f), 90f, 0f);
+            Host.Run(1.1f);   // arrived, turning to the yaw
+            Companion companion = Accompany("SampleMove");
+            Host.Run(3f);
+            Near(new Vector3(10f, 0f, 2f), npc.transform.position);
+            Assert.Equal(1, companion.GetRemainWaypoint());
         }
 
         [Fact]
@@ -310,6 +349,28 @@ namespace Tests
         }
 
         [Fact]
+        public void GhostHeadBelowHardComesOnlyAfterWakeUpAndFadesOutSilentlyWhenThePlayerDies()
+        {
+            Play(LevelofDifficulty.Normal);
+            GhostWomanHeadBehaviour head = g.womanHead;
+            head.ghostSoundName = "rain";   // a looping sound
+            Transform p = g.player.transform;
+            Host.Run(2f);
+            Assert.Equal(Vector3.zero, head.transform.position);   // no cooldown runs on Normal
+            head.WakeUp();
+            Host.Run(1.2f);
+            Assert.True(Global.sound.IsPlaying(head.name));
+            Vector3 at = head.transform.position - p.position;
+            p.rotation = Quaternion.LookRotation(new Vector3(-at.x, 0f, -at.z));   // turns away
+            Host.Run(0.5f);
+            Assert.True(head.renderer.enabled);
+            g.player.TakeDamage(1000f, Vector3.zero);
+            Host.Run(3f);   // the loop fades out
+            Assert.False(Global.sound.IsPlaying(head.name));
+            Assert.True(head.renderer.material.GetColor("_TintColor").a < 0.1f);
+        }
+
+        [Fact]
         public void VoiceMovesTheLipsFromItsSpectrumAndACompanionsHeadFollowsTheCamera()
         {
             Play();
@@ -331,6 +392,25 @@ namespace Tests
             npc.animator.Play("Reaction_Touch");   // no tracing outside idle and walk
             Host.Run(1.2f);
             Assert.True(Vector3.Angle(npc.transform.forward, bone.forward) < 1f);
+        }
+
+        [Fact]
+        public void CharacterKeepsItsMeshReloadedAsItselfAndRunsWithoutAnimatorOrMeshPrefab()
+        {
+            CharacterBehaviour c = null;
+            DynamicCharacterBehaviour culled = null;
+            Play(LevelofDifficulty.Normal, () =>
+            {
+                GameObject body = new GameObject("Body");
+                body.AddComponent<HeadTraceBehaviour>();   // a head tracer but no Animator
+                c = new GameObject("Extra").AddComponent<CharacterBehaviour>();
+                c.meshPrefab = body;
+                culled = new GameObject("Culled").AddComponent<DynamicCharacterBehaviour>();   // no meshPrefab
+            });
+            c.ReloadMesh(c.mesh);   // already its child
+            Host.Run(0.5f);
+            Assert.True(c.mesh != null && c.isMeshLoaded && c.headTracer != null);
+            Assert.True(culled.isEnter);   // beside the camera
         }
 
         [Fact]
