@@ -19,8 +19,6 @@ public class SavePanelBehaviour : MonoBehaviour {
 		Global.sound.Play("SFX_UI_Save_Up");
         Time.timeScale = 0.0f;
 
-        uiTextMarkerCnt.text = string.Format(Global.strings.GetString("UI_SAVE_MARKER_CNT"), Global.playerInfo.GetItemQuantity((int)ItemID.SavedMarker));
-        
 		UpdateSaveSlot();
 	}
 
