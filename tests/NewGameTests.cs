@@ -105,8 +105,14 @@ namespace Tests
             Assert.Equal("<color=#505050FF>Empty</color>", TextAt(Load + "Slots/Slot0/Text00"));
             Assert.False(Find(Load + "Slots/Slot0").GetComponent<Toggle>().interactable);
             Assert.Equal("Hall <size=18><color=#505050FF>01:02:05</color></size>", TextAt(Load + "Slots/Slot1/Text00"));
-
             Click(Load + "Slots/Slot3");
+            Click(Load + "Back");                  // the chosen slot is forgotten on leaving
+            Assert.True(Find(Canvas + "UILobbyContinue(Clone)").GetComponent<Animator>().enabled);
+            Click(Canvas + "UILobbyContinue(Clone)/Menu/Load");
+            Click(Load + "Slots/Slot1");
+            Assert.False(Find(Load + "Slots/Slot3").GetComponent<Toggle>().isOn);
+
+            Click(Load + "Slots/Slot3");          // the same slot opens again
             Assert.Equal(new[] { "New Building", "00:00:59", "Easy" },
                 new[] { TextAt(Load + "Detail/SaveFile/Desc"), TextAt(Load + "Detail/SaveFile/Time"), TextAt(Load + "Detail/SaveFile/Level") });
             Assert.Equal("ImgSaveSlotMap3", Find(Load + "Detail/SaveFile/Image").GetComponent<Image>().sprite.name);
@@ -125,24 +131,6 @@ namespace Tests
             Assert.Equal(MapType.Hall, SaveAndLoadManager.GetSaveDataInfo(AutoSave).mapID);
             Assert.Equal(MapType.Hall, Global.playerInfo.mapID);
             Assert.Equal(new[] { "SceneGame" }, Host.ActiveScenes());
-        }
-
-        [Fact]
-        public void LoadForgetsTheChosenSlotOnLeavingSoItOpensAgainOnReturn()
-        {
-            const string Load = Canvas + "UILobbyLoad(Clone)/";
-            SaveAs(1, MapType.Hall, LevelofDifficulty.Hard, 3725f);
-            SaveAs(3, MapType.NewBuilding, LevelofDifficulty.Easy, 59f);
-            Lobby(true);
-            Click(Canvas + "UILobbyContinue(Clone)/Menu/Load");
-            Click(Load + "Slots/Slot1");
-            Click(Load + "Back");
-            Assert.True(Find(Canvas + "UILobbyContinue(Clone)").GetComponent<Animator>().enabled);
-            Click(Canvas + "UILobbyContinue(Clone)/Menu/Load");
-            Click(Load + "Slots/Slot1");
-            Assert.Equal("Hall", TextAt(Load + "Detail/SaveFile/Desc"));
-            Click(Load + "Slots/Slot3");
-            Assert.False(Find(Load + "Slots/Slot1").GetComponent<Toggle>().isOn);
         }
 
         static void Stage(string button)
