@@ -25,7 +25,7 @@ namespace Tests
         }
     }
 
-    /// <summary>Saves: PlayerInfo, SaveAndLoadManager and the save file (issue 4).</summary>
+    /// <summary>Saves: PlayerInfo, SaveAndLoadManager and the save file.</summary>
     public class SaveTests : GameTest
     {
         const string Level = "SaveTestLevel";
