@@ -253,24 +253,24 @@ public class GameManager : SceneManager
 			}
 			if (magicPens == 0)
 			{
-				if (Global.playerInfo.HasItem(40040))
-					Global.playerInfo.RemoveItem(40040, 99999);
+				if (Global.playerInfo.HasItem(Constants.itemMagicPen))
+					Global.playerInfo.RemoveItem(Constants.itemMagicPen, 99999);
 			}
-			else if (Global.playerInfo.HasItem(40040))
+			else if (Global.playerInfo.HasItem(Constants.itemMagicPen))
 			{
-				int qty = Global.playerInfo.GetItemQuantity(40040);
+				int qty = Global.playerInfo.GetItemQuantity(Constants.itemMagicPen);
 				if (qty < magicPens)
 				{
-					Global.playerInfo.AddItem(40040, magicPens - qty);
+					Global.playerInfo.AddItem(Constants.itemMagicPen, magicPens - qty);
 				}
 				else if (qty > magicPens)
 				{
-					Global.playerInfo.RemoveItem(40040, qty - magicPens);
+					Global.playerInfo.RemoveItem(Constants.itemMagicPen, qty - magicPens);
 				}
 			}
-			else // !Global.playerInfo.HasItem(40040)
+			else // !Global.playerInfo.HasItem(Constants.itemMagicPen)
 			{
-				Global.playerInfo.AddItem(40040, magicPens);
+				Global.playerInfo.AddItem(Constants.itemMagicPen, magicPens);
 			}
 		}
 
@@ -487,7 +487,7 @@ public class GameManager : SceneManager
 		// stopped and no scene change.
 		if (Global.playerInfo.difficulty == LevelofDifficulty.VeryHard)
 		{
-			if (!Global.playerInfo.HasItem(40040))
+			if (!Global.playerInfo.HasItem(Constants.itemMagicPen))
 			{
 				return;
 			}
