@@ -685,8 +685,8 @@ public class GameManager : SceneManager
 
 	public void TRG_EncounterGhost(EventTriggerMessage message)
 	{
-		GhostType i = GameHelper.GetGhostIndex(message.strParam);
-		Global.playerInfo.EncounterGhost(i);
+		GhostType ghost = GameHelper.GetGhostIndex(message.strParam);
+		Global.playerInfo.EncounterGhost(ghost);
 	}
 
 	public void TRG_Vibration()
@@ -776,19 +776,19 @@ public class GameManager : SceneManager
 
 	public void blackscreen_on()
 	{
-		GameObject uiTahoma = GameHelper.HardFindGameObject("/2D", "blackscreen", true);
-		if(uiTahoma)
+		GameObject blackscreen = GameHelper.HardFindGameObject("/2D", "blackscreen", true);
+		if(blackscreen)
 		{
-			uiTahoma.SetActive(true);
+			blackscreen.SetActive(true);
 		}
 	}
 
 	public void blackscreen_off()
 	{
-		GameObject uiTahoma = GameHelper.HardFindGameObject("/2D", "blackscreen", true);
-		if(uiTahoma)
+		GameObject blackscreen = GameHelper.HardFindGameObject("/2D", "blackscreen", true);
+		if(blackscreen)
 		{
-			uiTahoma.SetActive(false);
+			blackscreen.SetActive(false);
 		}
 	}
 
