@@ -80,7 +80,7 @@ public static class CommonUtil
             return null;
         }
 
-        GameObject instance = (GameObject)Object.Instantiate(prefab);
+        GameObject instance = Object.Instantiate(prefab);
         if (parent != null)
         {
             instance.transform.parent = parent.transform;

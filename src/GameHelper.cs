@@ -24,7 +24,7 @@ public static class GameHelper {
 			return null;
 		}
 		
-		GameObject createdObject = UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
+		GameObject createdObject = UnityEngine.Object.Instantiate(prefab, position, rotation);
 		return createdObject;
 	}
 
