@@ -80,8 +80,8 @@ public class LevelLoader : SceneManager
             {
                 // Single mode unloads all open scenes, so it must come before the additive loads.
                 // With no map name, the current scene stays.
-                AsyncOperation async0 = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(mapSceneName);
-                while (!async0.isDone)
+                AsyncOperation asyncMapOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(mapSceneName);
+                while (!asyncMapOperation.isDone)
                 {
                     yield return 0;
                 }
@@ -89,8 +89,8 @@ public class LevelLoader : SceneManager
         }
 
         // 標準ゲーム部品をロード
-        AsyncOperation async1 = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("SceneGameBase", LoadSceneMode.Additive);
-        while (!async1.isDone)
+        AsyncOperation asyncBaseOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("SceneGameBase", LoadSceneMode.Additive);
+        while (!asyncBaseOperation.isDone)
         {
             yield return 0;
         }
@@ -100,8 +100,8 @@ public class LevelLoader : SceneManager
 
         if (string.IsNullOrEmpty(cinemaSceneName) == false)
         {
-            AsyncOperation async2 = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(cinemaSceneName, LoadSceneMode.Additive);
-            while (!async2.isDone)
+            AsyncOperation asyncCinemaOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(cinemaSceneName, LoadSceneMode.Additive);
+            while (!asyncCinemaOperation.isDone)
             {
                 yield return 0;
             }
