@@ -409,11 +409,11 @@ public static class Global
     /// </summary>
     private static void LoadVersion()
     {
-        Object obj = Resources.Load("version", typeof(TextAsset));
-        if (obj != null)
+        Object versionAsset = Resources.Load("version", typeof(TextAsset));
+        if (versionAsset != null)
         {
             // If the version asset is missing, version keeps "N/A".
-            version = obj.ToString();
+            version = versionAsset.ToString();
         }
     }
 
