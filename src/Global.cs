@@ -317,13 +317,13 @@ public static class Global
         }
 
         // 원래 해상도 보다 높은 옵션일 경우 셋팅을 조정합니다.
-        if (system.originHeight < 1080 && config.resolution > 2)
+        if (system.originHeight < 1080 && config.resolution > (int)Resolution.HD)
         {
-            config.resolution = 2;
+            config.resolution = (int)Resolution.HD;
         }
-        if (system.originHeight < 720 && config.resolution > 1)
+        if (system.originHeight < 720 && config.resolution > (int)Resolution.SD)
         {
-            config.resolution = 1;
+            config.resolution = (int)Resolution.SD;
         }
         // 시스템 사양이 최고사양이 아니면 저사양으로 플레이 하기
         if (system.specs != SystemManager.SystemSpec.FullSpec)
@@ -435,7 +435,7 @@ public static class Global
         Config config = new Config();
         config.language = (int)language;
         // Voice is 0 only for language index 0 (Korean), and 1 for every other language.
-        config.voice = ((int)language == 0 ? 0 : 1);
+        config.voice = (language == Language.Korean ? 0 : 1);
         config.Save(Application.persistentDataPath + "/config.dat");
     }
 }
