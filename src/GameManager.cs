@@ -1144,16 +1144,16 @@ public class GameManager : SceneManager
 
 			Singleton<DialogSelectionManager>.Instance.add_friendly_point(index);
 
-			Animator animEx = Singleton<DialogSelectionManager>.Instance._1_selection_object.GetComponent<Animator>();
-			if (animEx != null)
+			Animator animator = Singleton<DialogSelectionManager>.Instance._1_selection_object.GetComponent<Animator>();
+			if (animator != null)
 			{
-				animEx.Play((index == 1) ? "Select" : "Hide");
+				animator.Play((index == 1) ? "Select" : "Hide");
 			}
 
-			animEx = Singleton<DialogSelectionManager>.Instance._2_selection_object.GetComponent<Animator>();
-			if (animEx != null)
+			animator = Singleton<DialogSelectionManager>.Instance._2_selection_object.GetComponent<Animator>();
+			if (animator != null)
 			{
-				animEx.Play((index == 2) ? "Select" : "Hide");
+				animator.Play((index == 2) ? "Select" : "Hide");
 			}
 
 			UI.letterbox.GetComponent<LetterBoxBehaviour>().SetVisibleSkipButton(true);
