@@ -870,12 +870,12 @@ public class PlayerBehaviour : CharacterBehaviour
 		{
 			if( Global.playerInfo.difficulty == LevelofDifficulty.VeryHard )
 			{
-				if( Global.playerInfo.HasItem( 40040 ) == true )
+				if( Global.playerInfo.HasItem( Constants.itemMagicPen ) == true )
 				{
 					GameManager.instance.UI.dieDescription.text = Global.strings.GetString( "UI_GAMEOVER_VERYHARD_DESC1" );
 					// Shows the item count minus one, meaning the count left after the one this
 					// retry uses.
-					GameManager.instance.UI.dieMagicPenCount.text = string.Format( Global.strings.GetString( "UI_GAMEOVER_VERYHARD_DESC2" ), Global.playerInfo.GetItemQuantity( 40040 ) - 1 );
+					GameManager.instance.UI.dieMagicPenCount.text = string.Format( Global.strings.GetString( "UI_GAMEOVER_VERYHARD_DESC2" ), Global.playerInfo.GetItemQuantity( Constants.itemMagicPen ) - 1 );
 				}
 				else
 				{
