@@ -242,9 +242,9 @@ public class CharacterBehaviour : MonoBehaviour
 
         // Three fixed state hashes count as idle. Any other state is decided by Companion from the
         // full path hash.
-        if (stateInfoShortNameHash == 2081823275 ||
-            stateInfoShortNameHash == 765711723 ||
-            stateInfoShortNameHash == 1748754976)
+        if (stateInfoShortNameHash == Constants.idleStateHash ||
+            stateInfoShortNameHash == Constants.walkStateHash ||
+            stateInfoShortNameHash == Constants.runStateHash)
         {
             return true;
         }
@@ -294,8 +294,8 @@ public class CharacterBehaviour : MonoBehaviour
 
         int state = (animator != null) ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash : 0;
         // Only the first two idle hashes make the head follow the camera.
-        if (state == 2081823275 ||
-            state == 765711723 )
+        if (state == Constants.idleStateHash ||
+            state == Constants.walkStateHash )
         {
             headTracer._target_transfom = (GameManager.currentCamera != null) ? GameManager.currentCamera.transform : null;
         }

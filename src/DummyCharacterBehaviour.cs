@@ -12,8 +12,8 @@ public class DummyCharacterBehaviour : CharacterBehaviour
     public override void OnUpdateHeadTracer()
     {
         int currentStateNameHash = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
-        if (currentStateNameHash == 2081823275 ||
-            currentStateNameHash == 765711723 )
+        if (currentStateNameHash == Constants.idleStateHash ||
+            currentStateNameHash == Constants.walkStateHash )
         {
             // The head follows the sound sphere while it is active, and the tool camera otherwise.
             if (CharacterToolManager.instance.soundSphere != null && CharacterToolManager.instance.soundSphere.activeSelf)

@@ -75,7 +75,7 @@ public class NonPlayerBehaviour : AICharacterBehaviour
 		{
 			// One state is excluded by hash and saved as 0, so Load will not reserve an animation
 			// for it.
-			if (animator.GetCurrentAnimatorStateInfo(0).shortNameHash != -1999835543)
+			if (animator.GetCurrentAnimatorStateInfo(0).shortNameHash != Constants.cinemaStateHash)
 			{
 				stateHash = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
 			}
