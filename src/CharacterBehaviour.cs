@@ -170,7 +170,7 @@ public class CharacterBehaviour : MonoBehaviour
 
         if (mesh == null)
         {
-            mesh = GameObject.Instantiate(meshObject) as GameObject;
+            mesh = GameObject.Instantiate(meshObject);
             if (mesh != null)
             {
                 mesh.transform.parent = transform;

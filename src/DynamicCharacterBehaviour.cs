@@ -54,7 +54,7 @@ public class DynamicCharacterBehaviour : MonoBehaviour
 			mesh = null;
 		}
 		
-		mesh = GameObject.Instantiate(prefab) as GameObject;
+		mesh = GameObject.Instantiate(prefab);
 		if (mesh == null)
 		{
 			// A failed instantiate disables the whole object, which then runs OnDisable.

@@ -56,7 +56,7 @@ public class DynamicMeshBehaviour : MonoBehaviour
 		// Passing null only clears the current mesh; OnReloadMesh is still called.
 		if (meshObject != null)
 		{
-			mesh = (GameObject)Instantiate(meshObject);
+			mesh = Instantiate(meshObject);
 			
 			if (mesh != null)
 			{
