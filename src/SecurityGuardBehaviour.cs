@@ -206,7 +206,7 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 	{
 		int currFloor = GameHelper.GetCurrentFloor (position);
 
-		WayPointBehaviour[] whps = GameObject.FindObjectsOfType<WayPointBehaviour> ();
+		WayPointBehaviour[] wayPoints = GameObject.FindObjectsOfType<WayPointBehaviour> ();
 		WayPointBehaviour nearsameFloor = null;
 		WayPointBehaviour nearest = null;
 		
@@ -214,31 +214,31 @@ public class SecurityGuardBehaviour : AICharacterBehaviour
 		float minSqrDistSameFloor = maxDistance * maxDistance;
 		float minSqrDist = maxDistance * maxDistance;
 		float sqrdist;
-		for (int i=0; i<whps.Length; ++i)
+		for (int i=0; i<wayPoints.Length; ++i)
 		{
-			if (whps[i].isBranch)
+			if (wayPoints[i].isBranch)
 			{
 				continue;
 			}
 			
-			if (hasZoneTrigger && (whps[i].zoneTrigger == null || whps[i].zoneTrigger.wayPoint == null))
+			if (hasZoneTrigger && (wayPoints[i].zoneTrigger == null || wayPoints[i].zoneTrigger.wayPoint == null))
 			{
 				continue;
 			}
 
-			sqrdist = (whps[i].transform.position - this.transform.position).sqrMagnitude;
+			sqrdist = (wayPoints[i].transform.position - this.transform.position).sqrMagnitude;
 			if (sqrdist < minSqrDistSameFloor)
 			{
-				if (GameHelper.GetCurrentFloor (whps[i].transform.position) == currFloor)
+				if (GameHelper.GetCurrentFloor (wayPoints[i].transform.position) == currFloor)
 				{
-					nearsameFloor = whps[i];
+					nearsameFloor = wayPoints[i];
 					minSqrDistSameFloor = sqrdist;
 				}
 			}
 
 			if (sqrdist < minSqrDist)
 			{
-				nearest = whps[i];
+				nearest = wayPoints[i];
 				minSqrDist = sqrdist;
 			}
 		}
