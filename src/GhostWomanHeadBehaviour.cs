@@ -73,7 +73,7 @@ public class GhostWomanHeadBehaviour : MonoBehaviour {
             if (this.attack) {
                 // While attacking, the head is pinned just below and in front of the camera so it
                 // fills the view regardless of where it was.
-                this.transform.position = GameManager.currentCamera.transform.position + GameManager.currentCamera.transform.TransformDirection(0.0f, -0.27f, 0.23f); ;
+                this.transform.position = GameManager.currentCamera.transform.position + GameManager.currentCamera.transform.TransformDirection(0.0f, -0.27f, 0.23f);
                 this.transform.rotation = GameManager.currentCamera.transform.rotation;
             } else {
                 Vector3 basePosition = GameManager.instance.player.transform.position + Vector3.up * playerHeight;
