@@ -1,6 +1,6 @@
 /// <summary>
 /// Handle of a None node (its intParam1): the entry that starts a chain, or the control step.
-/// OnCollision must be 2, as EventTrigger.Awake compares the number; OnTrigger comes just before it.
+/// The numbers are stored in the nodes' intParam1.
 /// </summary>
 public enum EventHandleType
 {

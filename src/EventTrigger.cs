@@ -48,7 +48,7 @@ public class EventTrigger : MonoBehaviour
             if (nodes[i].enabled == false)
                 continue;
 
-            if (nodes[i].nodeType == EventTriggerNodeType.None && nodes[i].intParam1 == 2)
+            if (nodes[i].nodeType == EventTriggerNodeType.None && nodes[i].intParam1 == (int)EventHandleType.OnCollision)
             {
                 if (string.IsNullOrEmpty(nodes[i].stringParam1) == false &&
                     collidableTags.ContainsKey(nodes[i].stringParam1) == false)
@@ -244,7 +244,7 @@ public class EventTrigger : MonoBehaviour
             if (nodes[i].enabled == false)
                 continue;
 
-            if (nodes[i].nodeType == 0 && nodes[i].intParam1 == (int)handle)
+            if (nodes[i].nodeType == EventTriggerNodeType.None && nodes[i].intParam1 == (int)handle)
             {
                 // Collision entry nodes are chosen by tag, so one trigger can have a separate
                 // chain for each collidable tag.
@@ -839,10 +839,10 @@ public class EventTrigger : MonoBehaviour
 
                 // The receiver must set result. If it stays -1, including when nothing receives
                 // the message, this chain waits forever.
-                while (message.result == -1)
+                while (message.result == EventTriggerMessage.ResultNone)
                     yield return null;
 
-                if (message.result != 0)
+                if (message.result != EventTriggerMessage.ResultOK)
                 {
                     data.nextNodeIndex = 1;
                 }
@@ -1500,7 +1500,7 @@ public class EventTrigger : MonoBehaviour
                 
                 // The cinema take reports its branch through result. A negative value other than
                 // -1 leaves the branch at link 0.
-                while (message.result == -1)
+                while (message.result == EventTriggerMessage.ResultNone)
                     yield return null;
 
                 if (message.result >= 0)
