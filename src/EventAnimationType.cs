@@ -1,6 +1,5 @@
 /// <summary>
-/// Animation step of a CharacterControl node. Play must be 0: the node plays at once on 0 and
-/// cross-fades otherwise.
+/// Animation step of a CharacterControl node. Play plays at once, CrossFade cross-fades.
 /// </summary>
 public enum EventAnimationType
 {

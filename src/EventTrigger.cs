@@ -1014,7 +1014,7 @@ public class EventTrigger : MonoBehaviour
                 }
                 break;
             case EventQueryType.HasThisMagicPen:
-                if ((int)Global.playerInfo.difficulty < 5)
+                if (Global.playerInfo.difficulty < LevelofDifficulty.VeryHard)
                 {
                     data.nextNodeIndex = 1;
                     break;
@@ -1116,9 +1116,8 @@ public class EventTrigger : MonoBehaviour
                                 animatorExtend.change_original_controller ();
                             }
                         }
-                        // This relies on Play being value 0 of EventAnimationType. Any other value
-                        // cross-fades over floatParam seconds.
-                        if (data.node.intParam2 == 0)
+                        // Any value other than Play cross-fades over floatParam seconds.
+                        if (data.node.intParam2 == (int)EventAnimationType.Play)
                             animator.Play(data.node.stringParam1);
                         else
                             animator.CrossFade(data.node.stringParam1, data.node.floatParam);
