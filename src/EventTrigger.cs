@@ -447,7 +447,7 @@ public class EventTrigger : MonoBehaviour
             yield break;
 
         // With boolParam set, inactive children are included too.
-        EventTrigger[] triggers = data.node.boolParam == true ? target.GetComponentsInChildren<EventTrigger>(true) : triggers = target.GetComponents<EventTrigger>();
+        EventTrigger[] triggers = data.node.boolParam == true ? target.GetComponentsInChildren<EventTrigger>(true) : target.GetComponents<EventTrigger>();
         if (triggers == null)
             yield break;
 
@@ -1483,8 +1483,7 @@ public class EventTrigger : MonoBehaviour
                 yield return null;
                 if(data.node.boolParam == true)
                 {
-                    ScreenFaderBehaviour screenFader = null;
-                    screenFader = GameObject.Find("/ScreenFader").GetComponent<ScreenFaderBehaviour>();
+                    ScreenFaderBehaviour screenFader = GameObject.Find("/ScreenFader").GetComponent<ScreenFaderBehaviour>();
                     if(screenFader != null)
                     {
                         yield return new WaitForSeconds(0.2f);
