@@ -223,11 +223,10 @@ public class GOTrack : ScriptableObject
         if (_keys[0]._frame >= 1)   //[0] guaranteed to exist since checked for count>0 above
             return 0;
 
-        int shift_amount = 0;
         // Moves the earliest key to frame 1: a first key at 0 gives a shift of 1, and one at -3
         // gives a shift of 4. Every key moves by that amount, and 0 is returned when nothing
         // moves.
-        shift_amount = Mathf.Abs(_keys[0]._frame) + 1;
+        int shift_amount = Mathf.Abs(_keys[0]._frame) + 1;
 
         foreach (GOKey key in _keys)
         {
@@ -260,7 +259,7 @@ public class GOTrack : ScriptableObject
         }
 
         //This is an emergency code to return 'Empty Action'
-        GOAction emptyAct = CreateInstance<GOAction>() as GOAction;
+        GOAction emptyAct = CreateInstance<GOAction>();
         return emptyAct;
     }
 
@@ -273,7 +272,7 @@ public class GOTrack : ScriptableObject
         }
 
         // As above, the fallback is a new instance outside _caches.
-        GOAction emptyAct = CreateInstance<GOAction>() as GOAction;
+        GOAction emptyAct = CreateInstance<GOAction>();
         return emptyAct;
     }
 
