@@ -107,8 +107,8 @@ public class DialogCaptionManager : Singleton<DialogCaptionManager>
 		if (go == null)
 			return;
 		
-		Quaternion _pos = (Quaternion)parameters[1];
-		go.transform.rotation = _pos;
+		Quaternion _rot = (Quaternion)parameters[1];
+		go.transform.rotation = _rot;
 	}
 
 	public Dialog_CaptionData get_caption_data_by_id(int id)
