@@ -132,27 +132,27 @@ public class DialogCaptionManager : Singleton<DialogCaptionManager>
 		{
 			if (data.Caption_id == id)
 			{
-				switch(language)
+				switch((Language)language)
 				{
-				case 0:
+				case Language.Korean:
 					return data.KR;
-				case 1:
+				case Language.English:
 					return data.EN;
-				case 2:
+				case Language.French:
 					return data.FR;
-				case 3:
+				case Language.German:
 					return data.DE;
-				case 4:
+				case Language.Japanese:
 					return data.JP;
-				case 5:
+				case Language.Spanish:
 					return data.ES;
-				case 6:
+				case Language.Italian:
 					return data.IT;
-				case 7:
+				case Language.ChineseSimplified:
 					return data.CS;
-				case 8:
+				case Language.ChineseTraditional:
 					return data.CT;
-				case 9:
+				case Language.Russian:
 					return data.RU;
 				}
 			}
