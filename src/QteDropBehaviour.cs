@@ -74,13 +74,13 @@ public class QteDropBehaviour : MonoBehaviour, IEventSystemHandler, IDropHandler
             return -1;
         }
 
-        var srcImage = originalObj.GetComponent<QteDragBehaviour>();
-        if(srcImage == null)
+        var srcDrag = originalObj.GetComponent<QteDragBehaviour>();
+        if(srcDrag == null)
         {
             return -1;
         }
 
-        return srcImage.itemID;
+        return srcDrag.itemID;
     }
 
     public void set_correct_id(int id)
