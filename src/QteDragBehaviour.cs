@@ -115,9 +115,7 @@ public class QteDragBehaviour : MonoBehaviour, IBeginDragHandler, IEventSystemHa
 
     public void set_item_info(int id)
     {
-        ItemInfo info;
-
-        info = Global.itemManager.GetItemInfo(id);
+        ItemInfo info = Global.itemManager.GetItemInfo(id);
 
         // Matches by sprite name. If several icons share the name, the last one wins. With no
         // match, itemID and the sprite stay unchanged.
