@@ -48,7 +48,7 @@ public class EventTrigger : MonoBehaviour
             if (nodes[i].enabled == false)
                 continue;
 
-            if (nodes[i].nodeType == EventTriggerNodeType.None && nodes[i].intParam1 == 2)
+            if (nodes[i].nodeType == EventTriggerNodeType.None && nodes[i].intParam1 == (int)EventHandleType.OnCollision)
             {
                 if (string.IsNullOrEmpty(nodes[i].stringParam1) == false &&
                     collidableTags.ContainsKey(nodes[i].stringParam1) == false)
@@ -244,7 +244,7 @@ public class EventTrigger : MonoBehaviour
             if (nodes[i].enabled == false)
                 continue;
 
-            if (nodes[i].nodeType == 0 && nodes[i].intParam1 == (int)handle)
+            if (nodes[i].nodeType == EventTriggerNodeType.None && nodes[i].intParam1 == (int)handle)
             {
                 // Collision entry nodes are chosen by tag, so one trigger can have a separate
                 // chain for each collidable tag.
@@ -447,7 +447,7 @@ public class EventTrigger : MonoBehaviour
             yield break;
 
         // With boolParam set, inactive children are included too.
-        EventTrigger[] triggers = data.node.boolParam == true ? target.GetComponentsInChildren<EventTrigger>(true) : triggers = target.GetComponents<EventTrigger>();
+        EventTrigger[] triggers = data.node.boolParam == true ? target.GetComponentsInChildren<EventTrigger>(true) : target.GetComponents<EventTrigger>();
         if (triggers == null)
             yield break;
 
@@ -839,10 +839,10 @@ public class EventTrigger : MonoBehaviour
 
                 // The receiver must set result. If it stays -1, including when nothing receives
                 // the message, this chain waits forever.
-                while (message.result == -1)
+                while (message.result == EventTriggerMessage.ResultNone)
                     yield return null;
 
-                if (message.result != 0)
+                if (message.result != EventTriggerMessage.ResultOK)
                 {
                     data.nextNodeIndex = 1;
                 }
@@ -1014,7 +1014,7 @@ public class EventTrigger : MonoBehaviour
                 }
                 break;
             case EventQueryType.HasThisMagicPen:
-                if ((int)Global.playerInfo.difficulty < 5)
+                if (Global.playerInfo.difficulty < LevelofDifficulty.VeryHard)
                 {
                     data.nextNodeIndex = 1;
                     break;
@@ -1116,9 +1116,8 @@ public class EventTrigger : MonoBehaviour
                                 animatorExtend.change_original_controller ();
                             }
                         }
-                        // This relies on Play being value 0 of EventAnimationType. Any other value
-                        // cross-fades over floatParam seconds.
-                        if (data.node.intParam2 == 0)
+                        // Any value other than Play cross-fades over floatParam seconds.
+                        if (data.node.intParam2 == (int)EventAnimationType.Play)
                             animator.Play(data.node.stringParam1);
                         else
                             animator.CrossFade(data.node.stringParam1, data.node.floatParam);
@@ -1484,8 +1483,7 @@ public class EventTrigger : MonoBehaviour
                 yield return null;
                 if(data.node.boolParam == true)
                 {
-                    ScreenFaderBehaviour screenFader = null;
-                    screenFader = GameObject.Find("/ScreenFader").GetComponent<ScreenFaderBehaviour>();
+                    ScreenFaderBehaviour screenFader = GameObject.Find("/ScreenFader").GetComponent<ScreenFaderBehaviour>();
                     if(screenFader != null)
                     {
                         yield return new WaitForSeconds(0.2f);
@@ -1500,7 +1498,7 @@ public class EventTrigger : MonoBehaviour
                 
                 // The cinema take reports its branch through result. A negative value other than
                 // -1 leaves the branch at link 0.
-                while (message.result == -1)
+                while (message.result == EventTriggerMessage.ResultNone)
                     yield return null;
 
                 if (message.result >= 0)
