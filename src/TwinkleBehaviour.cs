@@ -76,10 +76,10 @@ public class TwinkleBehaviour : MonoBehaviour
                     // This is the squared horizontal distance. Emission happens only between 3 and
                     // 10 units (9 < d² < 100) and within 3 units of height. At 5 units, 25
                     // qualifies.
-                    var sqrDistTakt = diff.x * diff.x + diff.z * diff.z;
+                    var sqrDistXZ = diff.x * diff.x + diff.z * diff.z;
 
                     // 遠すぎず近すぎず.
-                    if (sqrDistTakt > 3 * 3 && sqrDistTakt < 10 * 10)
+                    if (sqrDistXZ > 3 * 3 && sqrDistXZ < 10 * 10)
                     {
                         emissionCheck = true;
                     }
