@@ -21,8 +21,7 @@ public class LetterBoxBehaviour : MonoBehaviour
     void Start()
     {
         StartCoroutine("CoroutineFadeOut");
-        string sKipText = Global.strings.GetString("UI_CINEMA_BUTTON_SKIP");
-        _skip_text.text = sKipText;
+        _skip_text.text = Global.strings.GetString("UI_CINEMA_BUTTON_SKIP");
     }
 
     void OnDisable()
