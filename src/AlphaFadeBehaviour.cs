@@ -30,7 +30,7 @@ public class AlphaFadeBehaviour : MonoBehaviour
 	{
 		// The sign sets the direction: -1 s gives a speed of -1 alpha per second.
 		bool fading_out = fading_time < 0f;
-		float fading_out_speed = 1f / fading_time;
+		float fading_speed = 1f / fading_time;
 
 		Renderer[] renderer_objects = GetComponentsInChildren<Renderer>();
 
@@ -61,7 +61,7 @@ public class AlphaFadeBehaviour : MonoBehaviour
 
 		while ((alpha_value >= 0f && fading_out) || (alpha_value <= 1f && !fading_out))
 		{
-			alpha_value += Time.deltaTime * fading_out_speed;
+			alpha_value += Time.deltaTime * fading_speed;
 
 			for (int i = 0; i < renderer_objects.Length; ++i)
 			{
