@@ -53,7 +53,7 @@ public class FuseBox01Behaviour : MonoBehaviour
             if (Quaternion.Angle(fuses[2].localRotation, Quaternion.Euler(90f, 0f, -90f)) < 5f ||
                 Quaternion.Angle(fuses[2].localRotation, Quaternion.Euler(270f, 0f, -90f)) < 5f)
             {
-                active = true;;
+                active = true;
             }
 
             lamps[1].SetActive(active);
