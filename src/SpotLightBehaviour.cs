@@ -14,7 +14,7 @@ public class SpotLightBehaviour : MonoBehaviour {
 			_distnace = Vector3.Distance( transform.position, _hit_info.point );
 			// The light reaches one unit past the hit point. A hit 4 units away gives a range of
 			// 5.
-			transform.gameObject.GetComponent<Light> ().GetComponent<Light> ().range = _distnace + 1.0f;
+			transform.gameObject.GetComponent<Light> ().range = _distnace + 1.0f;
 
 		}
 
