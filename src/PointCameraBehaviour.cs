@@ -110,9 +110,9 @@ public class PointCameraBehaviour : MonoBehaviour {
 			right.Normalize();
 			// Sway scales with the current observer distance: distance 1 gives 0.7 + 0.3 = 1.0, so
 			// close inspection sways less.
-			float num = ( observerInfos.Count > 0 )? observerInfos[observerInfos.Count-1].distance *0.7f + 0.3f : 1.0f;
-			pos += right *0.003f *Mathf.Sin( Time.unscaledTime *1.7f ) * slidingRatio * num;
-			pos.y += 0.009f *Mathf.Sin( Time.unscaledTime *0.8f ) * slidingRatio * num;
+			float swayScale = ( observerInfos.Count > 0 )? observerInfos[observerInfos.Count-1].distance *0.7f + 0.3f : 1.0f;
+			pos += right *0.003f *Mathf.Sin( Time.unscaledTime *1.7f ) * slidingRatio * swayScale;
+			pos.y += 0.009f *Mathf.Sin( Time.unscaledTime *0.8f ) * slidingRatio * swayScale;
 			transform.position = pos;
 			transform.rotation = rot;
 			break;
