@@ -62,8 +62,8 @@ public class UILobbyContinue : UILobbyMonobehaviour
 	private void OnEnable()
 	{
 		animator.enabled = true;
-		int outChapterNumber = 0;
-		if (SaveAndLoadManager.IsAutoSaveContinuous(ref outChapterNumber))
+		int magicPens = 0;
+		if (SaveAndLoadManager.IsAutoSaveContinuous(ref magicPens))
 		{
 			variable.V_Text_Text00.text = Global.strings.GetString("CONTINUE");
 			variable.V_Button_BTNClickEvent6.gameObject.SetActive(value: true);
@@ -76,8 +76,8 @@ public class UILobbyContinue : UILobbyMonobehaviour
 				if (saveDataInfo.levelDifficulty == LevelofDifficulty.VeryHard)
 				{
 					Text v_Text_Text = variable.V_Text_Text01;
-					// Very Hard also appends a description formatted with the chapter number.
-					v_Text_Text.text = v_Text_Text.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), outChapterNumber);
+					// Very Hard also appends a description formatted with the magic pens left.
+					v_Text_Text.text = v_Text_Text.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), magicPens);
 				}
 			}
 			return;
@@ -93,8 +93,8 @@ public class UILobbyContinue : UILobbyMonobehaviour
 	{
 		if (button == variable.V_Button_BTNClickEvent0)
 		{
-			int outChapterNumber = 0;
-			if (SaveAndLoadManager.IsAutoSaveContinuous(ref outChapterNumber))
+			int magicPens = 0;
+			if (SaveAndLoadManager.IsAutoSaveContinuous(ref magicPens))
 			{
 				SaveSlotInfo saveDataInfo = SaveAndLoadManager.GetSaveDataInfo(int.MaxValue);
 				if (saveDataInfo != null)

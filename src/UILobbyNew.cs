@@ -32,9 +32,9 @@ public class UILobbyNew : UILobbyMonobehaviour
     void OnEnable()
     {
         animator.enabled = true;
-        int currentStep = 0;
-        // currentStep is filled by the call and only read in the very-hard branch.
-        if (SaveAndLoadManager.IsAutoSaveContinuous(ref currentStep))
+        int magicPens = 0;
+        // magicPens is filled by the call and only read in the very-hard branch.
+        if (SaveAndLoadManager.IsAutoSaveContinuous(ref magicPens))
         {
             variable.V_Text_Text00.text = Global.strings.GetString("CONTINUE");
             // Int32.MaxValue is the slot key passed for the auto-save, and the continue click uses
@@ -47,9 +47,9 @@ public class UILobbyNew : UILobbyMonobehaviour
 
                 if (info.levelDifficulty == LevelofDifficulty.VeryHard)
                 {
-                    // For very hard, a step-count line is appended to the save-time text set just
+                    // For very hard, a magic-pens line is appended to the save-time text set just
                     // above.
-                    variable.V_Text_Text01.text = variable.V_Text_Text01.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), currentStep);
+                    variable.V_Text_Text01.text = variable.V_Text_Text01.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), magicPens);
                 }
             }
         }
@@ -73,8 +73,8 @@ public class UILobbyNew : UILobbyMonobehaviour
     {
         if (button == variable.V_Button_BTNClickEvent0)
         {
-            int currentStep = 0;
-            if (SaveAndLoadManager.IsAutoSaveContinuous(ref currentStep))
+            int magicPens = 0;
+            if (SaveAndLoadManager.IsAutoSaveContinuous(ref magicPens))
             {
                 // Input is turned off before the async scene load so a second click cannot start
                 // another load or open another menu.
