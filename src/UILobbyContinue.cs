@@ -41,21 +41,21 @@ public class UILobbyContinue : UILobbyMonobehaviour
 	{
 		string mapTypeString = GameHelper.GetMapTypeString(info.mapID);
 		// Splits play time in seconds into h:m:s, for example 3725 gives 01:02:05.
-		int num = (int)(info.playTime / 3600f);
-		int num2 = (int)(info.playTime / 60f) % 60;
-		int num3 = (int)info.playTime % 60;
+		int hours = (int)(info.playTime / 3600f);
+		int minutes = (int)(info.playTime / 60f) % 60;
+		int seconds = (int)info.playTime % 60;
 		// Indexed by the difficulty enum value; index 0 is empty, so its key looks up an empty
 		// string.
-		string[] array = new string[6] { string.Empty, "LEVEL_VERY_EASY", "LEVEL_EASY", "LEVEL_NORMAL", "LEVEL_HARD", "LEVEL_VERY_HARD" };
-		string key = array[(int)info.levelDifficulty];
+		string[] levelKeys = new string[6] { string.Empty, "LEVEL_VERY_EASY", "LEVEL_EASY", "LEVEL_NORMAL", "LEVEL_HARD", "LEVEL_VERY_HARD" };
+		string key = levelKeys[(int)info.levelDifficulty];
 		return string.Format("{0}\n<color={1}>{2}</color><color=#777777FF> / {3:D02}:{4:D02}:{5:D02}</color>", new object[6]
 		{
-			(!(mapTypeString != string.Empty)) ? "???" : mapTypeString,
+			(mapTypeString != string.Empty) ? mapTypeString : "???",
 			(info.levelDifficulty != LevelofDifficulty.VeryHard) ? "#777777FF" : "#B00000FF",
 			Global.strings.GetString(key),
-			num,
-			num2,
-			num3
+			hours,
+			minutes,
+			seconds
 		});
 	}
 
@@ -75,9 +75,8 @@ public class UILobbyContinue : UILobbyMonobehaviour
 				variable.V_Text_Text02.text = string.Empty;
 				if (saveDataInfo.levelDifficulty == LevelofDifficulty.VeryHard)
 				{
-					Text v_Text_Text = variable.V_Text_Text01;
 					// Very Hard also appends a description formatted with the magic pens left.
-					v_Text_Text.text = v_Text_Text.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), magicPens);
+					variable.V_Text_Text01.text = variable.V_Text_Text01.text + "\n" + string.Format(Global.strings.GetString("UI_GAMEOVER_VERYHARD_DESC2"), magicPens);
 				}
 			}
 			return;
