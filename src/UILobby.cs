@@ -152,19 +152,19 @@ public class UILobby : MonoBehaviour
 		PlayerPrefsEX.SetBool("prev_play_game", value: false);
 		// The autosave is checked first, then slots gamedata0 to gamedata4; the first file found
 		// sets the flag.
-		bool flag = CommonUtil.CheckSaveFileExists("autosave");
-		if (flag)
+		bool saveFound = CommonUtil.CheckSaveFileExists("autosave");
+		if (saveFound)
 		{
-			PlayerPrefsEX.SetBool("prev_play_game", flag);
+			PlayerPrefsEX.SetBool("prev_play_game", saveFound);
 		}
 		else
 		{
 			for (int i = 0; i < 5; i++)
 			{
-				flag = CommonUtil.CheckSaveFileExists("gamedata" + i);
-				if (flag)
+				saveFound = CommonUtil.CheckSaveFileExists("gamedata" + i);
+				if (saveFound)
 				{
-					PlayerPrefsEX.SetBool("prev_play_game", flag);
+					PlayerPrefsEX.SetBool("prev_play_game", saveFound);
 					break;
 				}
 			}
