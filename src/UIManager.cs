@@ -173,7 +173,7 @@ public class UIManager : Singleton<UIManager>
         uiInfo.gameObject.SetActive(true);
     }
 
-    IEnumerator Fade2()
+    IEnumerator FadePrev()
     {
         mFading = true;
 
@@ -193,7 +193,7 @@ public class UIManager : Singleton<UIManager>
     public void OnFadePrevUI()
     {
         if (mFading) return;
-        StartCoroutine(Fade2());
+        StartCoroutine(FadePrev());
     }
 
     /// <summary>
