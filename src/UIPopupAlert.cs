@@ -197,18 +197,18 @@ public class UIPopupAlert : UIPopup
 		}
 
 		// 보여줄 버튼 체크
-		int toggle = 0;
+		int buttonCount = 0;
 		// Counts labelled buttons; with zero, both buttons stay hidden and the popup has no button
 		// to close it.
-		if (!string.IsNullOrEmpty(m_variable.V_Text_Text_Positive.text)) toggle++;
-		if (!string.IsNullOrEmpty(m_variable.V_Text_Text_Negative.text)) toggle++;
+		if (!string.IsNullOrEmpty(m_variable.V_Text_Text_Positive.text)) buttonCount++;
+		if (!string.IsNullOrEmpty(m_variable.V_Text_Text_Negative.text)) buttonCount++;
 
 
 		RectTransform btnPositive = m_variable.V_Button_Button_Positive.GetComponent<RectTransform>();
 		RectTransform btnNegative = m_variable.V_Button_Button_Negative.GetComponent<RectTransform>();
 
 		// 버튼이 1개일 경우 중앙에 위치시켜줌
-		if (toggle == 1)
+		if (buttonCount == 1)
 		{
 			if (!string.IsNullOrEmpty(m_variable.V_Text_Text_Positive.text))
 			{
@@ -230,7 +230,7 @@ public class UIPopupAlert : UIPopup
 			}
 		}
 		// 버튼 2개일 경우
-		else if (toggle == 2)
+		else if (buttonCount == 2)
 		{
 			m_variable.V_Button_Button_Positive.gameObject.SetActive(true);
 			m_variable.V_Button_Button_Negative.gameObject.SetActive(true);
