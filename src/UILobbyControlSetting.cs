@@ -55,7 +55,7 @@ public class UILobbyControlSetting : MonoBehaviour
 			break;
 		}
 		// Inverse of the slider mapping: sensitivity 2 gives slider 1, and 0.5 gives 0.
-		variable.V_Sensitivity.value = ((!(Global.config.controlSensitivity < 1f)) ? (Global.config.controlSensitivity * 0.5f) : ((Global.config.controlSensitivity - 0.5f) / Global.config.controlSensitivity));
+		variable.V_Sensitivity.value = (Global.config.controlSensitivity < 1f) ? ((Global.config.controlSensitivity - 0.5f) / Global.config.controlSensitivity) : (Global.config.controlSensitivity * 0.5f);
 		variable.V_Toggle_tutorial.isOn = Global.config.disableTutorial;
 		variable.V_Toggle_prologue.isOn = Global.config.disablePrologue;
 	}
@@ -64,7 +64,7 @@ public class UILobbyControlSetting : MonoBehaviour
 	{
 		// Slider values below 0.5 map to 0.5/(1-v), from 0.5 up to 1; from 0.5 upward they map to
 		// v*2, from 1 to 2. For example, 0.25 gives about 0.667.
-		Global.config.controlSensitivity = ((!(slider.value < 0.5f)) ? (slider.value * 2f) : (0.5f / (1f - slider.value)));
+		Global.config.controlSensitivity = (slider.value < 0.5f) ? (0.5f / (1f - slider.value)) : (slider.value * 2f);
 		Global.UpdatePlayerSettings();
 	}
 
