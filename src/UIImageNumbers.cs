@@ -38,7 +38,7 @@ public class UIImageNumbers : MonoBehaviour
 			value = 0;
 		}
 		string text = value.ToString();
-		int num = 0;
+		int shownCount = 0;
 		for (int i = 0; i < imageNumbers.Length; i++)
 		{
 			// If the number has more digits than there are images, every image is hidden instead
@@ -51,7 +51,7 @@ public class UIImageNumbers : MonoBehaviour
 				// prefix "num" and value 42 give "num4" and "num2".
 				imageNumbers[i].sprite = SpriteListData.GetSprite(spriteName + c.ToString());
 				imageNumbers[i].Rebuild(CanvasUpdate.PreRender);
-				num++;
+				shownCount++;
 			}
 			else
 			{
@@ -59,24 +59,23 @@ public class UIImageNumbers : MonoBehaviour
 			}
 		}
 		// A single digit is centred at the origin whatever the alignment.
-		if (num == 1)
+		if (shownCount == 1)
 		{
-			imageNumbers[num - 1].rectTransform.anchoredPosition = Vector2.zero;
+			imageNumbers[shownCount - 1].rectTransform.anchoredPosition = Vector2.zero;
 			return;
 		}
 		// Only Center alignment repositions; Left and Right keep their layout positions.
 		if (align == Align.Center)
 		{
-			float num2 = 0f;
-			num2 = space * (float)(num - 1);
+			float startX = space * (shownCount - 1);
 			// Start offset is minus half the span, for example three digits with space 20 give
 			// -20, 0 and 20.
-			num2 = 0f - num2 / 2f;
+			startX = -startX / 2f;
 			for (int j = 0; j < imageNumbers.Length; j++)
 			{
 				if (imageNumbers[j].gameObject.activeInHierarchy)
 				{
-					imageNumbers[j].rectTransform.anchoredPosition = new Vector2(num2 + space * (float)j, 0f);
+					imageNumbers[j].rectTransform.anchoredPosition = new Vector2(startX + space * j, 0f);
 				}
 			}
 		}
