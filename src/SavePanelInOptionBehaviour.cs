@@ -62,7 +62,7 @@ public class SavePanelInOptionBehaviour : MonoBehaviour {
 			return;
 
         // When saving is refused, every slot is hidden and invalidPanel is shown. The success path
-        // turns them the other way at 412 and 415.
+        // turns them the other way below.
         if (!IsSaveEnabled())
         {
             if (invalidPanel != null)
