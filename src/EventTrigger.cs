@@ -1358,7 +1358,7 @@ public class EventTrigger : MonoBehaviour
             case EventItemType.AddItem:
                 // This must use the same path hash as the HasThisMagicPen query so that query can
                 // find the record later.
-                if (data.node.intParam2 == 40040 && Global.playerInfo.difficulty == LevelofDifficulty.VeryHard)
+                if (data.node.intParam2 == Constants.itemMagicPen && Global.playerInfo.difficulty == LevelofDifficulty.VeryHard)
                 {
                     string path = string.Empty;
                     Transform parent = gameObject.transform;
