@@ -106,7 +106,7 @@ public class UILobby : MonoBehaviour
 		// A pending replay opens the collection screen and clears other UI.
 		if (Singleton<ReplayChecker>.Instance.CheckReplay())
 		{
-			Singleton<UIManager>.Instance.OnUI(GetUIPath(eUIList.UILobbyCollection), isClear: true, canvas.gameObject);
+			Singleton<UIManager>.Instance.OnUI(GetUIPath(eUIList.UILobbyCollection), true, canvas.gameObject);
 		}
 		if (mScreenFader != null)
 		{
@@ -118,7 +118,7 @@ public class UILobby : MonoBehaviour
 		// Timings: the black cloud goes after 2.5 s, and the intro object is destroyed 1 s later,
 		// after the fade-in has finished.
 		yield return new WaitForSeconds(2.5f);
-		blackCloud.SetActive(value: false);
+		blackCloud.SetActive(false);
 		yield return new WaitForSeconds(1f);
 		UnityEngine.Object.Destroy(GameObject.Find("UIIntro"));
 		yield return null;
@@ -128,7 +128,7 @@ public class UILobby : MonoBehaviour
 	private IEnumerator CoroutineFadeOut(string nextScene)
 	{
 		// Set before the fade so the next lobby visit opens on Continue.
-		PlayerPrefsEX.SetBool("prev_play_game", value: true);
+		PlayerPrefsEX.SetBool("prev_play_game", true);
 		// Input is blocked during the fade and restored only if no fader exists.
 		Singleton<UIManager>.Instance.EventSystem.enabled = false;
 		yield return null;
@@ -149,7 +149,7 @@ public class UILobby : MonoBehaviour
 	private void UpdateData()
 	{
 		Singleton<UIManager>.Instance.ClearUI();
-		PlayerPrefsEX.SetBool("prev_play_game", value: false);
+		PlayerPrefsEX.SetBool("prev_play_game", false);
 		// The autosave is checked first, then slots gamedata0 to gamedata4; the first file found
 		// sets the flag.
 		bool saveFound = CommonUtil.CheckSaveFileExists("autosave");

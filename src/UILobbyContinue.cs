@@ -66,7 +66,7 @@ public class UILobbyContinue : UILobbyMonobehaviour
 		if (SaveAndLoadManager.IsAutoSaveContinuous(ref magicPens))
 		{
 			variable.V_Text_Text00.text = Global.strings.GetString("CONTINUE");
-			variable.V_Button_BTNClickEvent6.gameObject.SetActive(value: true);
+			variable.V_Button_BTNClickEvent6.gameObject.SetActive(true);
 			// int.MaxValue is the slot index this code uses to fetch autosave info.
 			SaveSlotInfo saveDataInfo = SaveAndLoadManager.GetSaveDataInfo(int.MaxValue);
 			if (saveDataInfo != null)
@@ -85,7 +85,7 @@ public class UILobbyContinue : UILobbyMonobehaviour
 		variable.V_Text_Text01.text = Global.strings.GetString("LOBBY_NEW_GAME1");
 		variable.V_Text_Text02.text = string.Empty;
 		// Without a continuable autosave, the New Game texts are shown and button 6 is hidden.
-		variable.V_Button_BTNClickEvent6.gameObject.SetActive(value: false);
+		variable.V_Button_BTNClickEvent6.gameObject.SetActive(false);
 	}
 
 	protected override void OnClickButton(Button button)
@@ -117,16 +117,16 @@ public class UILobbyContinue : UILobbyMonobehaviour
 			else
 			{
 				// Without a continuable autosave, button 0 opens level select.
-				Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyLevelSelect), isClear: true, base.gameObject.transform.parent.gameObject);
+				Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyLevelSelect), true, gameObject.transform.parent.gameObject);
 			}
 		}
 		else if (button == variable.V_Button_BTNClickEvent1)
 		{
-			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyLoad), isClear: true, base.gameObject.transform.parent.gameObject);
+			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyLoad), true, gameObject.transform.parent.gameObject);
 		}
 		else if (button == variable.V_Button_BTNClickEvent2)
 		{
-			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyCollection), isClear: true, base.gameObject.transform.parent.gameObject);
+			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyCollection), true, gameObject.transform.parent.gameObject);
 		}
 		else if (button == variable.V_Button_BTNClickEvent3)
 		{
@@ -134,15 +134,15 @@ public class UILobbyContinue : UILobbyMonobehaviour
 		}
 		else if (button == variable.V_Button_BTNClickEvent4)
 		{
-			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbySetting), isClear: true, base.gameObject.transform.parent.gameObject);
+			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbySetting), true, gameObject.transform.parent.gameObject);
 		}
 		else if (button == variable.V_Button_BTNClickEvent5)
 		{
-			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyAddContents), isClear: true, base.gameObject.transform.parent.gameObject);
+			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyAddContents), true, gameObject.transform.parent.gameObject);
 		}
 		else if (button == variable.V_Button_BTNClickEvent6)
 		{
-			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyLevelSelect), isClear: true, base.gameObject.transform.parent.gameObject);
+			Singleton<UIManager>.Instance.OnUI(UILobby.GetUIPath(UILobby.eUIList.UILobbyLevelSelect), true, gameObject.transform.parent.gameObject);
 		}
 	}
 }
